@@ -1,6 +1,6 @@
 using System;
 using iOSDeviceManager.Connect;
-using iOSDeviceManager.DataType;
+using ComHelper.DataType;
 using iOSDeviceManager.Helper;
 
 namespace iOSDeviceManager.APP

@@ -5,7 +5,7 @@ using System.IO;
 using System.Threading;
 using iOSDeviceManager.Helper;
 using ComHelper;
-using DataType;
+using ComHelper.DataType;
 using System.Security.Principal;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
@@ -166,9 +166,9 @@ namespace iOSDeviceManager.Connect
 
             object supportwifi = LibMobileAPI.AMDeviceCopyValue(this.Handle, "com.apple.mobile.wireless_lockdown",
                                                                 "SupportsWifiSyncing");
-            // supportWifiSyncLoaded stays false when the value is missing or not a CFBoolean,
+            // supportWifiSyncLoaded stays false when the value is missing or not a bool,
             // which tells callers that supportWifiSync was never read.
-            if (supportwifi is CFBoolean)
+            if (supportwifi is bool)
             {
                 if (string.Equals(supportwifi.ToString(), "True", StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -377,7 +377,7 @@ namespace iOSDeviceManager.Connect
                 }
                 if (batteryDic.TryGetValue("BatteryIsCharging", out val))
                 {
-                    this.BatteryStatus = (bool)val ? BatteryStatus.Charging : BatteryStatus.Disconnected;
+                    this.BatteryStatus = (bool)val ? BatteryStatus.Charging : BatteryStatus.DisCharging;
                 }
                 // FullyCharged overrides the charging state when true; when false the state from
                 // BatteryIsCharging is kept.

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using iOSDeviceManager.DataType;
+using ComHelper.DataType;
 
 using ComHelper;
 

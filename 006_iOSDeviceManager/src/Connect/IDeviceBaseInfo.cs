@@ -1,5 +1,5 @@
 using System;
-using AsyncTaskHelper;
+using ComHelper.AsyncTaskHelper;
 
 namespace iOSDeviceManager.Connect
 {

@@ -4,6 +4,7 @@ namespace iOSDeviceManager.Connect
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using DataType = ComHelper.DataType;
 
     internal struct CPUInfo
     {
@@ -78,7 +79,7 @@ namespace iOSDeviceManager.Connect
                     }
                     // The built-in table may rewrite productFormat, for example "{1} {0}" for
                     // "iPad New", and may set simpleModel to a shorter name.
-                    specific = ModelFromProductType(product, major, minor, ref productFormat, ref simpleModel);
+                    specific = ModelFromProductType(ref product, major, minor, ref productFormat, ref simpleModel);
 
                     if (!string.IsNullOrEmpty(specific))
                     {
@@ -255,12 +256,12 @@ namespace iOSDeviceManager.Connect
                         else
                             processorKey = "Apple A9";
                     }
-                    else if (intMajor == 6)
+                    else if (intMajor == 5)
                     {
                         if (intMinor <= 2)
-                            processorKey = "Apple A8X";
-                        else
                             processorKey = "Apple A8";
+                        else
+                            processorKey = "Apple A8X";
                     }
                     else if (intMajor == 4)
                     {
@@ -291,7 +292,7 @@ namespace iOSDeviceManager.Connect
                     }
                     else if (intMajor == 5)
                     {
-                        processorKey = "Apple A6";
+                        processorKey = "Apple A5";
                     }
                     else
                     {
@@ -443,10 +444,10 @@ namespace iOSDeviceManager.Connect
 
         /// <summary>
         /// Built-in table from product name and major/minor to a marketing suffix. An empty result
-        /// means the caller falls back to the downloaded mapping file. It may change productFormat
-        /// and simpleModel through ref.
+        /// means the caller falls back to the downloaded mapping file. It may change product,
+        /// productFormat and simpleModel through ref.
         /// </summary>
-        private static string ModelFromProductType(string product, int major, int minor, ref string productFormat, ref string simpleModel)
+        private static string ModelFromProductType(ref string product, int major, int minor, ref string productFormat, ref string simpleModel)
         {
             string specific = string.Empty;
             switch (product)
@@ -685,8 +686,6 @@ namespace iOSDeviceManager.Connect
                     }
                     break;
                 case "AppleTV":
-                    // The change to product is local to this method. The caller still formats with
-                    // its own "AppleTV" or "Watch" prefix.
                     product = "Apple TV";
                     switch (major)
                     {

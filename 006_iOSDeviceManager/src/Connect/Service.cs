@@ -1,5 +1,5 @@
 using System;
-using iOSDeviceManager.DataType;
+using ComHelper.DataType;
 using iOSDeviceManager.Helper;
 using ComHelper;
 

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using iOSDeviceManager.Helper;
 using ComHelper;
-using DataType;
+using ComHelper.DataType;
 
 namespace iOSDeviceManager.Connect
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using DataType = ComHelper.DataType;
 
 namespace iOSDeviceManager.Connect
 {

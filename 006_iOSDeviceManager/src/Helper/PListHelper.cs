@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using DataType = ComHelper.DataType;
 
 namespace iOSDeviceManager.Helper
 {

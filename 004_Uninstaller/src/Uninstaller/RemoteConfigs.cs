@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PublicUtils;
+using WUL.Localization;
 
 namespace Uninstaller
 {

@@ -1179,8 +1179,8 @@ namespace Uninstaller
 
             string url;
 
-            // Only coupon and feedback buttons open a page. Other button types only report the
-            // click.
+            // Coupon and feedback buttons open a page, and an upgrade button opens the upgrade page
+            // and asks the update program for a check. Other button types only report the click.
             switch (currentQuestionItem.ButtonType)
             {
                 case "coupon":
@@ -1190,6 +1190,10 @@ namespace Uninstaller
                 case "feedback":
                     url = "http://go.example/go.php?pid={0}&m=do";
                     PublicUtils.CommonFunction.OpenUrl(string.Format(url, PublicUtils.AppConsts.PID), false);
+                    break;
+                case "upgrade":
+                    this.ShowUpgradePage();
+                    this.CheckUpdate();
                     break;
             }
         }
@@ -1284,7 +1288,7 @@ namespace Uninstaller
         private void btnCancel_Click(object sender, EventArgs e)
         {
             // Closing before any answer is chosen sends no feedback event.
-            if (currentQuestionItem == null)
+            if (currentQuestionItem.Equals(default(QuestionItem)))
             {
                 this.Close();
                 return;

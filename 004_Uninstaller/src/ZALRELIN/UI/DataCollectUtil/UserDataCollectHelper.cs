@@ -235,9 +235,9 @@ namespace ZALRELIN.UI.DataCollectUtil
                 fixed (byte* ptrBuffer = buffer)
                 {
                     var ret = get_clientsign(ptrBuffer, bufferLen, true);
-                    if (ret == SparrowResult.SPARROW_RET_OK)
+                    if (ret == SparrowResult.Success)
                     {
-                        // The buffer is read only when the native call reports SPARROW_RET_OK.
+                        // The buffer is read only when the native call reports Success.
                         clientsign = UTF8Marshaler.StringFromUTF8(new IntPtr((void*)ptrBuffer));
                     }
                 }

@@ -5,10 +5,10 @@ set -u
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build ToolSet.slnx -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+
 passed=0; failed=0
 for dll in tests/*/bin/Debug/*.Tests.dll; do
-    out=$(xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" "$dll" -noshadow -parallel none 2>&1)
+    out=$(xvfb-run -a -s "-screen 0 1280x1024x24" mono "$(dirname "$dll")/xunit.console.exe" "$dll" -noshadow -parallel none 2>&1)
     echo "$out"
     line=$(echo "$out" | grep -E "^ *[^ ]+ +Total: " | tail -1)
     total=$(echo "$line" | sed -E 's/.*Total: ([0-9]+).*/\1/')

@@ -40,8 +40,9 @@ namespace PublicUtils
         }
 
         /// <summary>
-        /// Opens the URL in the default browser; with newThread the browser is started off the
-        /// calling thread. Failures are only traced.
+        /// Opens the URL in the default browser (through xdg-open on Unix, where Mono's shell has no
+        /// URL handler); with newThread the browser is started off the calling thread. Failures are
+        /// only traced.
         /// </summary>
         public static void OpenUrl(string url, bool newThread)
         {
@@ -49,7 +50,9 @@ namespace PublicUtils
             {
                 try
                 {
-                    Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+                    Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                        ? new ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false }
+                        : new ProcessStartInfo(url) { UseShellExecute = true });
                 }
                 catch (Exception ex)
                 {

@@ -93,8 +93,13 @@ namespace Uninstaller
             {
                 if (taskList.Count > 0)
                 {
-                    DownloadTask task = taskList[0];
-                    taskList.RemoveAt(0);
+                    // AddTask adds from other threads under the same lock.
+                    DownloadTask task;
+                    lock (taskList)
+                    {
+                        task = taskList[0];
+                        taskList.RemoveAt(0);
+                    }
                     // A task with a null or empty URL is dropped without a record.
                     if (string.IsNullOrEmpty(task.URL))
                     {

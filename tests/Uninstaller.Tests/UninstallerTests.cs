@@ -1,0 +1,333 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using PublicUtils;
+using Uninstaller;
+using WUL.Ctrls;
+using WUL.Forms;
+using WUL.Win;
+using Xunit;
+using static Tests.Host;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        static readonly MethodInfo Main = typeof(UninstallForm).Assembly.GetType("Uninstaller.Program")
+            .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+
+        [Fact]
+        public void WithoutArgumentsTheProgramExitsWithoutAWindow()
+        {
+            var process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "Uninstaller.exe") + "\"") { UseShellExecute = false });
+            Assert.True(process.WaitForExit(20000));
+            Assert.Equal(0, process.ExitCode);
+        }
+
+        /// <summary>
+        /// Program.Main on its own thread: a second start exits at once while the window is open,
+        /// and after the window closes collection stops and the mutex is held 3 seconds.
+        /// </summary>
+        [Fact]
+        public void OneInstanceRunsAndAfterTheWindowClosesCollectionStopsAndTheMutexIsHeld()
+        {
+            var first = new Thread(() => Main.Invoke(null, new object[] { Args("config.json") }));
+            first.Start();
+            UninstallForm form = null;
+            Assert.True(SpinWait.SpinUntil(() => (form = Application.OpenForms.OfType<UninstallForm>().FirstOrDefault()) != null, 20000));
+
+            var second = new Thread(() => Main.Invoke(null, new object[] { Args("config.json") }));
+            second.Start();
+            Assert.True(second.Join(5000));
+            Assert.Single(Application.OpenForms.OfType<UninstallForm>());
+
+            var closed = Stopwatch.StartNew();
+            form.Invoke(new Action(form.Close));
+            Assert.False(first.Join(2500));
+            Assert.True(first.Join(10000));
+            Assert.True(closed.ElapsedMilliseconds >= 3000);
+            Assert.True(Logged(DataLog, "event\tUser_State\tQuit"));
+            Assert.True(Logged(DataLog, "stop"));
+        }
+    }
+
+    public class SettingsTests
+    {
+        static string[] Answers(Form form) =>
+            form.Controls.Find("wPageQuestion", true).Single().Controls.OfType<GRadioButton>().Select(r => r.Text).ToArray();
+
+        [Fact]
+        public void ServedSettingsGiveTheirQuestionsAndBannersAndNoServerOrBadJsonTheOfflineOnes()
+        {
+            var form = Open();
+            Assert.Equal(new[] { "I found a better program", "The price is too high", "My version is too old", "Other reason" }, Answers(form));
+            var configs = Field<RemoteConfigs>(form, "serverConfig");
+            string banner = ServerUrl + "img/banner.png";
+            Assert.True(Pump(() => File.Exists(configs.QueryImageFile(banner))));
+            Answer(form, "Other reason");
+            Assert.NotNull(Find<GImage>(form, "ImageHint").Image);
+            form.Close();
+
+            string[] offline = { "The program crashes or freezes", "The price is too high", "It does not do what I need", "Other reason" };
+            foreach (string config in new[] { "bad.json", "missing.json" })
+            {
+                form = Open(config);
+                Assert.Equal(offline, Answers(form));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void UsageEventsGoToTheDataCollectionLibraryBesideTheExe()
+        {
+            Open().Close();
+            Assert.True(Logged(DataLog, "init\tsyromex"));
+            Assert.True(Logged(DataLog, "base_info\tsparrow-syromex\t1001\t1.0.0"));
+            Assert.True(Logged(DataLog, "base_ext\tkv\tTrial"));
+            Assert.True(Logged(DataLog, "event\tDoUninstall\tUninstallPopUp"));
+        }
+    }
+
+    public class QuestionPageTests
+    {
+        [Fact]
+        public void PickingAnAnswerShowsItsHintAndAReasonBoxOnlyForFeedbackAndSubmit()
+        {
+            var form = Open();
+            Answer(form, "I found a better program");
+            Assert.True(Find<GTextBox>(form, "textBoxReason").Visible);
+            Assert.Equal("What does it do better?", Find<GTextBox>(form, "textBoxReason").PlaceHolderText);
+            Assert.Equal("Tell us what it does better", Find<GLabel>(form, "lblHint").Text);
+            Assert.Equal("Send feedback", Find<GButton>(form, "btnHint").Text);
+            Assert.True(Find<GButton>(form, "btnContinue").Enabled);
+
+            Answer(form, "My version is too old");
+            Assert.False(Find<GTextBox>(form, "textBoxReason").Visible);
+            Assert.True(Logged(DataLog, "\"RetainActionName\": \"upgrade\""));
+            form.Close();
+        }
+
+        [Fact]
+        public void HintButtonOpensCouponAndFeedbackPagesWithTheProductIdAndReportsEveryClick()
+        {
+            var form = Open();
+            Answer(form, "The price is too high");
+            Find<GButton>(form, "btnHint").PerformClick();
+            Assert.True(Logged(OpenedLog, "pid=1001&m=ck"));
+            Answer(form, "I found a better program");
+            Find<GButton>(form, "btnHint").PerformClick();
+            Assert.True(Logged(OpenedLog, "pid=1001&m=do"));
+            Assert.True(Logged(DataLog, "RetainClick"));
+            form.Close();
+        }
+
+        [Fact]
+        public void CancelReportsTheAnswerAndTypedReasonThenCloses()
+        {
+            var form = Open();
+            Answer(form, "Other reason");
+            string reason = "reason " + Guid.NewGuid().ToString("N");
+            Find<GTextBox>(form, "textBoxReason").Text = reason;
+            Find<GButton>(form, "btnCancel").PerformClick();
+            Assert.True(Pump(() => form.IsDisposed));
+            Assert.True(Logged(DataLog, reason));
+            Assert.Contains("UninstallCancel", Read(DataLog).Split(new[] { reason }, StringSplitOptions.None)[0].Split('\n').Last(l => l.StartsWith("event")));
+        }
+    }
+
+    public class UninstallTests
+    {
+        /// <summary>Answers, continues, picks op in the question dialog, and waits for the finished panel.</summary>
+        internal static UninstallForm Finish(int exitCode, string config = "config.json", int seconds = 10)
+        {
+            string uninstaller = Script(Path.Combine(Work, "uninstall" + exitCode + ".sh"), "echo \"$@\" > " + Work + "/uninstall.args\nexit " + exitCode);
+            var form = Open(config, uninstaller);
+            Answer(form, "The price is too high");
+            WhenShown<QuestionForm>(q => Find<GButton>(q, "btnRemove").PerformClick());
+            Find<GButton>(form, "btnContinue").PerformClick();
+            Assert.True(Find<Control>(form, "wPageUninstall").Visible);
+            Assert.True(Pump(() => Find<Control>(form, "PnlUninstalled").Visible, seconds));
+            Assert.Equal("/VERYSILENT", Read(Work + "/uninstall.args").Trim());
+            return form;
+        }
+
+        [Fact]
+        public void RemoveRunsTheUninstallerAndAfterTheCountdownShowsTheFinishedPanel()
+        {
+            var started = DateTime.Now;
+            var form = Finish(0, seconds: 45);
+            Assert.True((DateTime.Now - started).TotalSeconds >= 29);
+            Assert.Equal("Successfully uninstalled.", Find<GLabel>(form, "lblUninstallFinished").Text);
+            Assert.Equal(Find<GProgressBar>(form, "ProgressBar").Maximum, Find<GProgressBar>(form, "ProgressBar").Value);
+            form.Close();
+        }
+
+        [Fact]
+        public void CancelInTheQuestionStaysAndAFailingUninstallerShowsTheFailurePanel()
+        {
+            var form = Open();
+            Answer(form, "The price is too high");
+            WhenShown<QuestionForm>(q => Find<GButton>(q, "btnCancel").PerformClick());
+            Find<GButton>(form, "btnContinue").PerformClick();
+            Assert.True(Find<Control>(form, "wPageQuestion").Visible);
+            form.Close();
+
+            form = Finish(1);
+            Assert.Equal("Uninstall failed", Find<GLabel>(form, "lblUninstallFinished").Text);
+            Assert.False(Find<GTextBox>(form, "editMail").Visible);
+            form.Close();
+        }
+    }
+
+    public class FinishedPanelTests
+    {
+        [Fact]
+        public void MailIsCheckedOnLeavingTheBoxAndChineseAlsoTakesAMobileNumber()
+        {
+            var form = UninstallTests.Finish(1);
+            var mail = Find<GTextBox>(form, "editMail");
+            var error = Find<GLabel>(form, "lblErrorMail");
+            mail.Text = "not a mail";
+            Raise(mail, "OnLeave");
+            Assert.True(error.Visible);
+            mail.Text = "someone@example.com";
+            Raise(mail, "OnLeave");
+            Assert.False(error.Visible);
+            mail.Text = "13800138000";
+            Raise(mail, "OnLeave");
+            Assert.True(error.Visible);
+            AppConsts.Language3 = "CHS";
+            Raise(mail, "OnLeave");
+            Assert.False(error.Visible);
+            AppConsts.Language3 = "ENU";
+            form.Close();
+        }
+
+        [Fact]
+        public void MoreProductsOpensTheRecommendPageWhoseKindButtonsFilterTheCards()
+        {
+            var form = UninstallTests.Finish(1);
+            Find<GTextBox>(form, "editMail").Text = "someone@example.com";
+            Click(Find<GLabel>(form, "lblMoreProduct"));
+            Assert.True(Find<Control>(form, "wPageRecommend").Visible);
+            Assert.True(Logged(DataLog, "Click_more"));
+            var kinds = Find<GPanel>(form, "pnlLeft").Controls.OfType<GButton>().ToList();
+            Assert.Equal(new[] { "All", "Creativity", "Utilities" }, kinds.Select(k => k.Text).OrderBy(t => t).ToArray());
+            var cards = Find<GPhotoListView>(form, "listView2");
+            Assert.Equal(3, cards.Items.Count);
+            kinds.Single(k => k.Text == "Utilities").PerformClick();
+            Assert.Equal(new[] { "File Finder" }, cards.Items.Select(c => Find<GLabel>(c, "lblProduct").Text).ToArray());
+            form.Close();
+
+            form = UninstallTests.Finish(1);
+            Find<GTextBox>(form, "editMail").Text = "someone@example.com";
+            Find<GButton>(form, "btnSubscribe").PerformClick();
+            Assert.True(Pump(() => form.IsDisposed));
+            Assert.True(Logged(DataLog, "\"email\": \"someone@example.com\""));
+        }
+
+        [Fact]
+        public void ProductCardShowsItsOpenButtonOnHoverAndAClickOpensAndReportsIt()
+        {
+            var form = UninstallTests.Finish(1);
+            var card = Find<GPhotoListView>(form, "listView").Items.Single();
+            Raise(card, "OnMouseEnter");
+            Assert.True(Find<GButton>(card, "btnOpenUrl").Visible);
+            Assert.False(Find<GLabel>(card, "lblDescription").Visible);
+            Find<GButton>(card, "btnOpenUrl").PerformClick();
+            Assert.True(Logged(OpenedLog, "products/photo-studio"));
+            Assert.True(Logged(DataLog, "ReCommend"));
+            Raise(card, "OnMouseLeave");
+            Assert.False(Find<GButton>(card, "btnOpenUrl").Visible);
+            form.Close();
+        }
+    }
+
+    public class UpgradeTests
+    {
+        static IntPtr Send(Form form, int msg, int wParam) =>
+            Win32NativeMethods.SendMessage(new HandleRef(null, form.Handle), msg, wParam, 0);
+
+        static int Result(string json)
+        {
+            int id = new Random().Next(100000, 999999);
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), id + ".cfg"), json);
+            return id;
+        }
+
+        static UninstallForm OpenUpgradePage()
+        {
+            var form = Open();
+            Answer(form, "My version is too old");
+            Find<GButton>(form, "btnHint").PerformClick();
+            Assert.True(Find<Control>(form, "wPageUpgrade").Visible);
+            Assert.True(Logged(UpdateLog, "/pid 1001"));
+            return form;
+        }
+
+        [Fact]
+        public void UpgradeMessagesMoveThePageThroughProgressToACompletedInstall()
+        {
+            var form = OpenUpgradePage();
+            Send(form, 2025, 50);
+            Assert.Equal("50%", Find<GLabel>(form, "lblProgress").Text);
+            Send(form, 2025, 120);
+            Assert.Equal(95, Find<GProgressBar>(form, "ProgressBarDownload").Value);
+
+            string package = Path.Combine(Work, "package.bin");
+            File.WriteAllText(package, "");
+            string content = Path.Combine(Work, "content.cfg");
+            File.WriteAllText(content, "{\"ok_path\": \"" + package + "\", \"version\": \"2.0\"}");
+            Send(form, 2024, Result("{\"errcode\": \"0\", \"errmsg\": \"\", \"result\": {\"needupgrade\": \"1\", \"forceupgrade\": \"0\", \"upgradeVersion\": \"2.0\", \"packageSize\": \"1\", \"path\": \"" + content + "\"}}"));
+            Assert.True(Logged(UpdateLog, "/cgfPath " + content));
+
+            Directory.CreateDirectory(Path.Combine(Work, "UpdateHelper"));
+            Script(Path.Combine(Work, "UpdateHelper", "Syromex Uniconverter Update.exe"), "exit 0");
+            Send(form, 2026, Result("{\"errcode\": \"0\", \"errmsg\": \"\", \"result\": {\"version\": \"2.0\", \"downloaded\": \"1\", \"path\": \"" + content + "\"}}"));
+            Assert.True(Pump(() => Find<GButton>(form, "btnCancelUpgrade").Enabled && Find<GButton>(form, "btnCancelUpgrade").Text == "Launch"));
+            Assert.Equal("Upgrade completed", Find<GLabel>(form, "lblMessage").Text);
+            Assert.True(Find<GImage>(form, "ImageInstallFinished").Visible);
+            form.Close();
+        }
+
+        [Fact]
+        public void AFailedDownloadShowsItsMessageAndCancelBothReturnToTheQuestions()
+        {
+            var form = OpenUpgradePage();
+            string shown = null;
+            WhenShown<MessageForm>(m => { shown = m.Controls.OfType<Label>().Single().Text; m.Close(); });
+            Send(form, 2026, Result("{\"errcode\": \"1\", \"errmsg\": \"network\"}"));
+            Assert.Equal("Upgrade failed", shown);
+            Assert.True(Find<Control>(form, "wPageQuestion").Visible);
+
+            Find<GButton>(form, "btnHint").PerformClick();
+            Assert.True(Find<Control>(form, "wPageUpgrade").Visible);
+            Find<GButton>(form, "btnCancelUpgrade").PerformClick();
+            Assert.True(Find<Control>(form, "wPageQuestion").Visible);
+            form.Close();
+        }
+
+        [Fact]
+        public void CheckAppUpdateShowsTheCheckWindowWhichAsksForACheckAndShowsTheResult()
+        {
+            var owner = new Form();
+            owner.Show();
+            AppConsts.ReadCmdLine(Args("config.json"));
+            UpgradeHelper.CheckAppUpdate(owner, "1001", "1.0.0", "someone@example.com");
+            var check = Application.OpenForms.OfType<CheckUpdateForm>().Single();
+            Assert.True(check.Visible);
+            Assert.True(Logged(UpdateLog, "/email someone@example.com"));
+            string shown = null;
+            WhenShown<MessageForm>(m => { shown = m.Controls.OfType<Label>().Single().Text; m.Close(); });
+            Send(check, 2024, Result("{\"errcode\": \"0\", \"errmsg\": \"\", \"result\": {\"needupgrade\": \"0\", \"forceupgrade\": \"0\", \"upgradeVersion\": \"\", \"packageSize\": \"0\"}}"));
+            Assert.Equal("You already have the latest version.", shown);
+            Assert.True(check.IsDisposed);
+            owner.Close();
+        }
+    }
+}

@@ -68,7 +68,10 @@ namespace iOSDeviceManager.APP
                 if (bStart)
                 {
                     IntPtr data;
-                    if (LibMobileAPI.AMDInstallProxyServiceLookup(installproxyhandle, appIdentifiers, out data) == instproxy_error_t.INSTPROXY_E_SUCCESS)
+                    // The native lookup finds the end of the id array by a NULL entry.
+                    string[] ids = new string[appIdentifiers.Length + 1];
+                    appIdentifiers.CopyTo(ids, 0);
+                    if (LibMobileAPI.AMDInstallProxyServiceLookup(installproxyhandle, ids, out data) == instproxy_error_t.INSTPROXY_E_SUCCESS)
                     {
                         if (data != IntPtr.Zero)
                         {

@@ -224,6 +224,7 @@ namespace iOSDeviceManager.Connect
                 this.imei = dictionary.TryGetValue("InternationalMobileEquipmentIdentity", string.Empty);
                 this.meid = dictionary.TryGetValue("MobileEquipmentIdentifier", string.Empty);
                 this.uniqueChipID = dictionary.TryGetValue("UniqueChipID", 0L);
+                this.ecid = (ulong)this.uniqueChipID;
                 // Sixteen upper-case hex digits, zero-padded: a chip ID of 255 gives
                 // "00000000000000FF".
                 this.ecidHex = this.uniqueChipID.ToString("X16");
@@ -420,9 +421,7 @@ namespace iOSDeviceManager.Connect
                     this.infraredCamera = service.infraredCamera;
                     this.rearCamera = service.rearCamera;
                     this.frontCamera = service.frontCamera;
-                    // salesArea takes the diagnostics salesModel value, replacing the region-based
-                    // value set in LoadInfo.
-                    this.salesArea = service.salesModel;
+                    this.salesModel = service.salesModel;
                     this.modelNumber = service.modelNumber;
                     this.screenSerialNumber = service.screenSerialNumber;
                     this.touchIDSerialNumber = service.touchIDSerialNumber;
@@ -532,16 +531,16 @@ namespace iOSDeviceManager.Connect
                             this.HasTrusted = this.Pair() && CheckTrustFile();
                         }
                         Loger.WriteLine("Trust is: " + this.HasTrusted.ToString(), LogerLevel.Debug);
-                        // bNotTrust is never set, so the event fires on every poll, with false
-                        // until trust is reached.
-                        if (this.OnDeviceTrustConnect != null && !bNotTrust)
+                        // false is raised once, on the first poll that finds no trust.
+                        if (this.OnDeviceTrustConnect != null && !bNotTrust && !this.HasTrusted)
                         {
+                            bNotTrust = true;
                             this.OnDeviceTrustConnect(this, this.HasTrusted);
                         }
                     }
                 }
-                // Raised once more after the loop when trust was reached, so a listener sees true
-                // again after the last poll. A stop request while untrusted raises nothing here.
+                // Raised once after the loop when trust was reached. A stop request while untrusted
+                // raises nothing here.
                 if (this.OnDeviceTrustConnect != null && this.HasTrusted)
                 {
                     this.OnDeviceTrustConnect(this, this.HasTrusted);
@@ -643,9 +642,9 @@ namespace iOSDeviceManager.Connect
                     var regioninfo = string.Empty;
                     try
                     {
-                        // The region is the text after the first '-' or '_': "en_US" gives index 2
-                        // and Substring(3, 2) yields "US". A separator at position 0 is ignored.
-                        int index = locale.IndexOfAny(new[] { '-', '_' });
+                        // The region is the text after the last '-' or '_': "zh-Hans_CN" gives
+                        // "CN". A separator at position 0 is ignored.
+                        int index = locale.LastIndexOfAny(new[] { '-', '_' });
                         if (index > 0)
                         {
                             regioninfo = locale.Substring(index + 1, locale.Length - index - 1);
@@ -1540,10 +1539,8 @@ namespace iOSDeviceManager.Connect
             try
             {
                 object obj = LibMobileAPI.AMDeviceCopyValue(this.Handle, "com.apple.fmip", "IsAssociated");
-                string a = "<true";
-                // The value is checked as text: true only when its string form contains "<true",
-                // ignoring case; a null value throws and gives false.
-                bresult = obj.ToString().ToLower().Contains(a.ToLower());
+                // A null value throws here and is caught, giving false.
+                bresult = string.Equals(obj.ToString(), "true", StringComparison.InvariantCultureIgnoreCase);
                 Loger.WriteLine("IsFindMyiPhone First：" + obj, LogerLevel.Error);
             }
             catch(Exception ex)
@@ -1771,12 +1768,12 @@ namespace iOSDeviceManager.Connect
         {
             get
             {
-                if (string.IsNullOrEmpty(this.builtVer))
+                if (string.IsNullOrEmpty(this.buildVersion))
                 {
                     LoadInfo();
                 }
 
-                return this.builtVer;
+                return this.buildVersion;
             }
         }
 
@@ -1784,12 +1781,12 @@ namespace iOSDeviceManager.Connect
         {
             get
             {
-                if (string.IsNullOrEmpty(this.deviceType))
+                if (string.IsNullOrEmpty(this.devicetype))
                 {
                     LoadInfo();
                 }
 
-                return this.deviceType;
+                return this.devicetype;
             }
         }
 

@@ -57,7 +57,11 @@ namespace iOSDeviceManager.Connect
                     {
                         string strregycode = regioninfo.Substring(0, nregioninfo);
 
-                        SaleAddressDic.TryGetValue(strregycode, out saleRegion);
+                        string region;
+                        if (SaleAddressDic.TryGetValue(strregycode, out region))
+                        {
+                            saleRegion = region;
+                        }
                     }
                 }
             }

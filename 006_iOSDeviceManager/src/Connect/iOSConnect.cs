@@ -18,6 +18,12 @@ namespace iOSDeviceManager.Connect
         private bool isListen; //是否启动监听
 
         /// <summary>
+        /// The callback handed to native code, kept here from StartListen until StopListen so the
+        /// garbage collector cannot reclaim it while native code may still call it.
+        /// </summary>
+        private DeviceNotificationCallback notificationCallback;
+
+        /// <summary>
         /// Keys are the lower-cased udid, so lookups ignore case. Entries are never removed; a
         /// disconnect only resets their arrival state.
         /// </summary>
@@ -138,9 +144,10 @@ namespace iOSDeviceManager.Connect
             if (!isListen)
             {
                 LibMobileAPI.GetDevicesList();
-                // The callback delegate is passed to native code. The delegate is created inline
-                // here, so nothing in this class holds a reference to it.
-                isListen = LibMobileAPI.AMDStartListen(DeviceNotificationCallback, IntPtr.Zero) == idevice_error_t.IDEVICE_E_SUCCESS ? true : false;
+                // The callback delegate is passed to native code and kept in a field until
+                // StopListen.
+                notificationCallback = DeviceNotificationCallback;
+                isListen = LibMobileAPI.AMDStartListen(notificationCallback, IntPtr.Zero) == idevice_error_t.IDEVICE_E_SUCCESS ? true : false;
             }
             return isListen;
         }
@@ -153,6 +160,7 @@ namespace iOSDeviceManager.Connect
             {
                 isListen = false;
                 bool isSuccess = LibMobileAPI.AMDStopListen() == idevice_error_t.IDEVICE_E_SUCCESS ? true : false;
+                notificationCallback = null;
                 return isSuccess;
             }
         }

@@ -96,11 +96,10 @@ namespace iOSDeviceManager.Connect
             // Read before parsing. The fallback path copies the same device value again.
             this.touchIDSerialNumber = this.device.touchIDSerialNumber; 
 
-            // A null result means the phone gave no raw record, so every field is copied from what
-            // the device reports. A non-null value that is not a byte[] becomes null after the
-            // cast, and then ParseFactoryData assigns nothing.
+            // Anything but a byte[] (a device without the domain gives string.Empty) means the phone
+            // gave no raw record, so every field is copied from what the device reports.
             object objData = this.device.GetValue("com.apple.mobile.internal", "SysCfgData");
-            if (objData != null)
+            if (objData is byte[])
             {
                 this.ParseFactoryData(objData as byte[]);
             }

@@ -8,7 +8,7 @@ namespace iOSDeviceManager.Connect
     /// <summary>
     /// devices info data
     /// </summary>
-    internal class iPhoneVerification : IDeviceVerification
+    public class iPhoneVerification : IDeviceVerification
     {
         /// <summary>
         /// Holds the factory record, the live device details and a lazily computed score and star

@@ -19,6 +19,7 @@ namespace Tests
             Assert.Equal("iPhone 7", ProductTypeModelConverter.ModelFromProductType("iPhone9,1"));
             Assert.Equal("Apple TV 4G", ProductTypeModelConverter.ModelFromProductType("AppleTV5,3", out simple));
             Assert.Equal("HomePod", ProductTypeModelConverter.ModelFromProductType("AudioAccessory1,1"));
+            Assert.Equal("Apple TV 4K", ProductTypeModelConverter.ModelFromProductType("AppleTV6,2"));
             Assert.Equal("Gadget", ProductTypeModelConverter.ModelFromProductType("Gadget7,1"));
         }
 

@@ -91,6 +91,9 @@ namespace iOSDeviceManager.Connect
                         return string.Format(productFormat, product, specific);
                     }
 
+                    // The built-in table's renamed prefix ("Apple TV") is for its own result only;
+                    // the map is keyed by the prefix as it stands in the product type.
+                    product = productType.Substring(0, i);
                     // Reached only when the built-in table has no entry. The mapping file is
                     // fetched at most once per process, and a download failure is only logged, so
                     // any copy already on disk is still used.

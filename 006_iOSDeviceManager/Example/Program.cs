@@ -4,8 +4,8 @@ using iOSDeviceManager.Connect;
 namespace iOSDeviceManager.Example
 {
     /// <summary>
-    /// Listens for devices and prints what the library reads from each one that connects, and each
-    /// disconnect. Runs until Enter is pressed (or standard input closes).
+    /// Listens for devices and prints what the library reads from each one that connects, its trust
+    /// (pairing), and each disconnect. Runs until Enter is pressed (or standard input closes).
     /// </summary>
     class Program
     {
@@ -20,8 +20,11 @@ namespace iOSDeviceManager.Example
                     Console.WriteLine("Disconnected: " + device.DeviceName);
                     return;
                 }
-                if (e.ConnectionAction != DeviceConnectionAction.Connection)
+                if (e.ConnectionAction == DeviceConnectionAction.Trust)
+                {
+                    Console.WriteLine("Trusted: " + device.DeviceName);
                     return;
+                }
                 var verification = new iPhoneVerification(device);
                 Console.WriteLine("Connected: " + device.DeviceName);
                 Console.WriteLine("  Product type: {0} ({1})", device.ProductType, device.DeviceType);
@@ -32,6 +35,8 @@ namespace iOSDeviceManager.Example
                 Console.WriteLine("  Storage vendor: " + device.diskVendorName);
                 Console.WriteLine("  Activated: {0}, Jailbreaked: {1}, Find My iPhone: {2}", device.Activated, device.Jailbreaked, device.FindMyiPhone);
                 Console.WriteLine("  Verification: score {0}, {1} stars", verification.TestingScore, verification.TestingStar);
+                device.OnDeviceTrustConnect += (d, trusted) => Console.WriteLine("Trust check: {0}, {1}", d.DeviceName, trusted);
+                device.StartCheckTrust();
             };
             connect.StartListen();
             Console.WriteLine("Listening for devices; press Enter to stop.");

@@ -8,7 +8,8 @@
  *   MobileGestalt   diagnostics MobileGestalt values
  *   Services        names of the services that can be started
  *   Apps            installed apps by bundle id
- *   PairResult      the lockdown error code pairing gives (0 = trusted); ValidatePairResult likewise
+ *   PairResult      the lockdown error code pairing gives (0 = trusted, and the host's pair record is
+ *                   written); ValidatePairResult likewise
  * Only the entry points the C# library calls are here; plist work hands on to libplist.
  */
 #include <dirent.h>
@@ -18,6 +19,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
+#include <sys/stat.h>
 #include <plist/plist.h>
 #include <zip.h>
 
@@ -65,20 +67,27 @@ static plist_t load_device(const char *udid)
     return plist;
 }
 
-/* Written to a temporary file and renamed, so the device never looks unplugged meanwhile. */
-static int save_device(const char *udid, plist_t device)
+/* Written to a temporary file and renamed, so a device never looks unplugged meanwhile. */
+static int save_plist(const char *path, plist_t plist)
 {
-    char *xml = NULL, *path = device_path(udid), tmp[4200];
+    char *xml = NULL, tmp[4200];
     uint32_t length = 0;
-    plist_to_xml(device, &xml, &length);
+    plist_to_xml(plist, &xml, &length);
     snprintf(tmp, sizeof tmp, "%s.tmp", path);
     FILE *f = fopen(tmp, "wb");
     int ok = f && fwrite(xml, 1, length, f) == length;
     if (f)
         fclose(f);
     ok = ok && rename(tmp, path) == 0;
-    free(path);
     free(xml);
+    return ok;
+}
+
+static int save_device(const char *udid, plist_t device)
+{
+    char *path = device_path(udid);
+    int ok = save_plist(path, device);
+    free(path);
     return ok;
 }
 
@@ -261,10 +270,25 @@ int AMDConnected(idevice *device, uint16_t port, void **connection)
     return *connection ? IDEVICE_E_SUCCESS : IDEVICE_E_NO_DEVICE;
 }
 
+/* The host's pair record, written where the host service keeps it on an accepted pairing:
+ * CommonApplicationData (Mono on Linux: /usr/share) + Apple/Lockdown/<udid>.plist. */
+static void write_pair_record(const char *udid)
+{
+    char path[4096];
+    plist_t record = plist_new_dict();
+    plist_dict_set_item(record, "UDID", plist_new_string(udid));
+    mkdir("/usr/share/Apple", 0755);
+    mkdir("/usr/share/Apple/Lockdown", 0755);
+    snprintf(path, sizeof path, "/usr/share/Apple/Lockdown/%s.plist", udid);
+    save_plist(path, record);
+    plist_free(record);
+}
+
 int AMDPair(idevice *device)
 {
     int result = device_int(device->udid, "PairResult", 0);
     if (result == 0) {
+        write_pair_record(device->udid);
         pthread_mutex_lock(&lock);
         if (paired_count < 256)
             paired[paired_count++] = strdup(device->udid);

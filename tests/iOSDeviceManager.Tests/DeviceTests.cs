@@ -22,9 +22,9 @@ namespace Tests
             var connect = new iOSConnect();
             connect.Connect += (sender, e) => events.Add(e);
             Assert.True(connect.StartListen());
+            string udid = Devices.Make();
             try
             {
-                string udid = Devices.Make();
                 var connected = Devices.WaitFor(events, e => e.ConnectionAction == DeviceConnectionAction.Connection && e.Device.UUID == udid);
                 Assert.NotNull(connected);
                 Assert.Equal("Sample iPhone", connected.Device.DeviceName);
@@ -40,6 +40,7 @@ namespace Tests
             finally
             {
                 Assert.True(connect.StopListen());
+                File.Delete(Devices.PairRecord(udid));
             }
         }
     }
@@ -149,6 +150,7 @@ namespace Tests
         public void TrustIsReportedOnceUntrustedAndOnceWhenThePairingIsAccepted()
         {
             string udid = Devices.Make(d => d["PairResult"] = -19L);
+            string record = Devices.PairRecord(udid);
             var device = new AMDevice(udid);
             Assert.True(device.Connect());
             Assert.False(device.Pair());
@@ -161,13 +163,12 @@ namespace Tests
             Thread.Sleep(2500);
             Assert.Empty(trust);
 
-            string record = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Apple", "Lockdown", udid + ".plist");
-            Directory.CreateDirectory(Path.GetDirectoryName(record));
-            File.WriteAllText(record, "");
+            Assert.False(File.Exists(record));
             Devices.Change(udid, d => d["PairResult"] = 0L);
             try
             {
                 Assert.True(Devices.WaitFor(trust, t => true, 5));
+                Assert.True(File.Exists(record));
                 Assert.True(device.ValidatePair());
                 Thread.Sleep(1500);
                 Assert.Empty(trust);

@@ -32,6 +32,10 @@ namespace Tests
             return udid;
         }
 
+        /// <summary>The host's pair record that the stand-in writes when pairing is accepted.</summary>
+        public static string PairRecord(string udid) =>
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Apple", "Lockdown", udid + ".plist");
+
         public static NSDictionary Load(string udid) => NSDictionary.FromFile(Path.Combine(Folder, udid + ".plist"));
 
         public static void Save(string udid, NSDictionary device) =>

@@ -82,14 +82,20 @@ namespace Tests
             }
         }
 
+        /// <summary>As in a new process (the library stopped, no log): init comes first, then the base info and start.</summary>
         [Fact]
         public void UsageEventsGoToTheDataCollectionLibraryBesideTheExe()
         {
+            ZALRELIN.UI.DataCollectUtil.SparrowApi.data_stop();
+            File.Delete(DataLog);
             Open().Close();
-            Assert.True(Logged(DataLog, "init\tsyromex"));
-            Assert.True(Logged(DataLog, "base_info\tsparrow-syromex\t1001\t1.0.0"));
-            Assert.True(Logged(DataLog, "base_ext\tkv\tTrial"));
             Assert.True(Logged(DataLog, "event\tDoUninstall\tUninstallPopUp"));
+            Assert.True(Logged(DataLog, "event\tdefault\tstart"));
+            string log = Read(DataLog);
+            int[] at = new[] { "init\tsyromex", "base_info\tsparrow-syromex\t1001\t1.0.0", "base_ext\tkv\tTrial", "event\tdefault\tstart" }
+                .Select(line => log.IndexOf(line)).ToArray();
+            Assert.Equal(0, at[0]);
+            Assert.Equal(at.OrderBy(i => i), at);
         }
     }
 

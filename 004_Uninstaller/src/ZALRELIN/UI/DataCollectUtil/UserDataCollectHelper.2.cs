@@ -153,8 +153,8 @@ namespace ZALRELIN.UI.DataCollectUtil
                 // Set to the current time on every Init.
                 baseData.InstallTime = DateTime.Now;
 
-                // Each call starts its own thread, so data_base_info may run before data_init has
-                // finished. The order of these two lines does not enforce it.
+                // data_init runs on this thread, so it has returned before the base info or any
+                // event is sent.
                 Init(baseData);
                 UserBaseInfoCollect(baseData);
             }
@@ -210,22 +210,18 @@ namespace ZALRELIN.UI.DataCollectUtil
 
         private void InitSparrow(BaseDataInfo baseData)
         {
-            new Thread(() => {
-                try
+            try
+            {
+                string saveLocation = Path.Combine(baseData.AppDataDir, "DataTrack");// 数据文件存储位置                    
+                if (!Directory.Exists(saveLocation))
                 {
-                    string saveLocation = Path.Combine(baseData.AppDataDir, "DataTrack");// 数据文件存储位置                    
-                    if (!Directory.Exists(saveLocation))
-                    {
-                        Directory.CreateDirectory(saveLocation);
-                    }
-                    SparrowResult res = SparrowApi.data_init(saveLocation, baseData.BrandName);
-                    // Written from this worker thread. A non-success result leaves collectMethod
-                    // unchanged.
-                    initResult = res == SparrowResult.Success ? true : false;
+                    Directory.CreateDirectory(saveLocation);
                 }
-                catch (Exception) { collectMethod = UserDataCollectMethod.udctNone; }
-            }).Start();
-
+                SparrowResult res = SparrowApi.data_init(saveLocation, baseData.BrandName);
+                // A non-success result leaves collectMethod unchanged.
+                initResult = res == SparrowResult.Success ? true : false;
+            }
+            catch (Exception) { collectMethod = UserDataCollectMethod.udctNone; }
         }
 
         public void Stop()

@@ -17,7 +17,8 @@ namespace Tests
 {
     /// <summary>
     /// Sets the Uninstaller up as Program.Main does, against the remote-config stand-in served on
-    /// 127.0.0.1, with a recording browser on PATH and a recording ProductUpdate.exe beside the exe.
+    /// 127.0.0.1, with a recording browser on PATH and a recording ProductUpdate.exe beside the exe
+    /// (which then runs on for RUN_SECONDS).
     /// </summary>
     static class Host
     {
@@ -32,7 +33,7 @@ namespace Tests
         {
             Directory.CreateDirectory(Path.Combine(Work, "bin"));
             Script(Path.Combine(Work, "bin", "xdg-open"), "echo \"$@\" >> " + OpenedLog);
-            Script(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "ProductUpdate.exe"), "echo \"$@\" >> " + UpdateLog);
+            Script(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "ProductUpdate.exe"), "echo \"$@\" >> " + UpdateLog + "\nsleep ${RUN_SECONDS:-0}");
             Environment.SetEnvironmentVariable("PATH", Path.Combine(Work, "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
             Environment.CurrentDirectory = Bin;
 

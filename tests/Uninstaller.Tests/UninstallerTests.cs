@@ -31,11 +31,14 @@ namespace Tests
 
         /// <summary>
         /// Program.Main on its own thread: a second start exits at once while the window is open,
-        /// and after the window closes collection stops and the mutex is held 3 seconds.
+        /// and after the window closes collection stops, a running ProductUpdate.exe is ended and
+        /// the mutex is held 3 seconds.
         /// </summary>
         [Fact]
         public void OneInstanceRunsAndAfterTheWindowClosesCollectionStopsAndTheMutexIsHeld()
         {
+            var update = Process.Start(new ProcessStartInfo(Path.Combine(Bin, "ProductUpdate.exe"))
+                { UseShellExecute = false, EnvironmentVariables = { ["RUN_SECONDS"] = "30" } });
             var first = new Thread(() => Main.Invoke(null, new object[] { Args("config.json") }));
             first.Start();
             UninstallForm form = null;
@@ -51,6 +54,7 @@ namespace Tests
             Assert.False(first.Join(2500));
             Assert.True(first.Join(10000));
             Assert.True(closed.ElapsedMilliseconds >= 3000);
+            Assert.True(update.WaitForExit(5000));
             Assert.True(Logged(DataLog, "event\tUser_State\tQuit"));
             Assert.True(Logged(DataLog, "stop"));
         }

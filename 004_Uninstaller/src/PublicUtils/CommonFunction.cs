@@ -20,11 +20,16 @@ namespace PublicUtils
         private const int HTCAPTION = 2;
 
         /// <summary>
-        /// Ends every process of that name (without ".exe"); with waitForExit, returns once they are gone.
+        /// Ends every process of that name (without ".exe"), and on Unix every process whose command
+        /// line starts the program name.exe (under Mono a managed exe's process is named after mono, a
+        /// script's after its interpreter); with waitForExit, returns once they are gone.
         /// </summary>
         public static void KillProcess(string name, bool waitForExit)
         {
-            foreach (Process process in Process.GetProcessesByName(name))
+            var processes = Process.GetProcessesByName(name).AsEnumerable();
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                processes = processes.Concat(Process.GetProcesses().Where(p => StartsProgram(p.Id, name + ".exe")));
+            foreach (Process process in processes)
             {
                 try
                 {
@@ -36,6 +41,23 @@ namespace PublicUtils
                 {
                     Trace.WriteLine(ex.Message);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Whether the process's command line (/proc/pid/cmdline) starts that program: the file name is
+        /// its first word, or the first word after an interpreter and the interpreter's options.
+        /// </summary>
+        private static bool StartsProgram(int pid, string fileName)
+        {
+            try
+            {
+                return File.ReadAllText("/proc/" + pid + "/cmdline").Split('\0').Where((word, i) => i == 0 || !word.StartsWith("-")).Take(2)
+                    .Any(word => string.Equals(Path.GetFileName(word), fileName, StringComparison.OrdinalIgnoreCase));
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
 

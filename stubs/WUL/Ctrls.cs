@@ -56,6 +56,14 @@ namespace WUL.Ctrls
             base.OnTextChanged(e);
             Invalidate();
         }
+
+        /// <summary>A control given a new parent is drawn in front, as one added through GControls.Add.</summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            if (Parent != null)
+                BringToFront();
+        }
     }
 
     /// <summary>A control's children, painted in the order they were added: the last added is in front.</summary>

@@ -63,7 +63,7 @@ namespace Tests
     public class SettingsTests
     {
         static string[] Answers(Form form) =>
-            form.Controls.Find("wPageQuestion", true).Single().Controls.OfType<GRadioButton>().Select(r => r.Text).ToArray();
+            form.Controls.Find("wPageQuestion", true).Single().Controls.OfType<GRadioButton>().OrderBy(r => r.Top).Select(r => r.Text).ToArray();
 
         [Fact]
         public void ServedSettingsGiveTheirQuestionsAndBannersAndNoServerOrBadJsonTheOfflineOnes()
@@ -166,15 +166,19 @@ namespace Tests
             return form;
         }
 
+        /// <summary>Offline: the finished page's close button is in front at the top right, and closes the window.</summary>
         [Fact]
         public void RemoveRunsTheUninstallerAndAfterTheCountdownShowsTheFinishedPanel()
         {
             var started = DateTime.Now;
-            var form = Finish(0, seconds: 45);
+            var form = Finish(0, "missing.json", seconds: 45);
             Assert.True((DateTime.Now - started).TotalSeconds >= 29);
             Assert.Equal("Successfully uninstalled.", Find<GLabel>(form, "lblUninstallFinished").Text);
             Assert.Equal(Find<GProgressBar>(form, "ProgressBar").Maximum, Find<GProgressBar>(form, "ProgressBar").Value);
-            form.Close();
+            var page = Find<Control>(form, "wPageUninstall");
+            Assert.Same(Find<GButton>(form, "btnClose"), page.GetChildAtPoint(new System.Drawing.Point(page.Width - 20, 20)));
+            Find<GButton>(form, "btnClose").PerformClick();
+            Assert.True(form.IsDisposed);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 
 namespace RemoveHelper
 {
@@ -12,16 +13,23 @@ namespace RemoveHelper
 			// launcher must set it.
 			string path = Path.Combine(Environment.CurrentDirectory, "DraveBexVirtualLocation.exe");
 
-			// Retries without delay until the file is gone, so a locked file is deleted once
-			// released.
+			// Retries every 100 ms until the file is gone, so a locked file is deleted once
+			// released; after a minute it gives up, prints the error and exits with 1.
+			int tries = 0;
 			while (File.Exists(path))
 			{
 				try
 				{
 					File.Delete(path);
 				}
-				catch (Exception)
+				catch (Exception exp)
 				{
+					if (++tries == 600)
+					{
+						Console.Error.WriteLine(exp.Message);
+						Environment.Exit(1);
+					}
+					Thread.Sleep(100);
 				}
 			}
 		}

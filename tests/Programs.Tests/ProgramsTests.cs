@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -81,6 +83,27 @@ namespace Tests
             var run = Run.Mono("RemoveHelper.exe", "", work);
             Assert.Equal(0, run.code);
             Assert.False(File.Exists(target));
+        }
+
+        [Fact]
+        public void WaitsQuietlyForALockedFileAndDeletesItOnceReleased()
+        {
+            string work = Run.NewFolder();
+            string target = Path.Combine(work, "DraveBexVirtualLocation.exe");
+            File.WriteAllText(target, "");
+            Process.Start("chattr", "+i " + target).WaitForExit();
+            using (Process helper = Process.Start(new ProcessStartInfo("mono", Run.Bin("RemoveHelper.exe")) { WorkingDirectory = work, UseShellExecute = false }))
+            {
+                Thread.Sleep(3000);
+                // utime + stime, in ticks of 1/100 s (Mono gives no CPU time for another process)
+                string[] stat = File.ReadAllText("/proc/" + helper.Id + "/stat").Split(')')[1].Split(' ');
+                int cpu = int.Parse(stat[12]) + int.Parse(stat[13]);
+                Process.Start("chattr", "-i " + target).WaitForExit();
+                Assert.True(helper.WaitForExit(5000));
+                Assert.Equal(0, helper.ExitCode);
+                Assert.False(File.Exists(target));
+                Assert.True(cpu < 100, "busy for " + cpu + " ticks");
+            }
         }
     }
 }

@@ -24,16 +24,16 @@ namespace TELBEVEX
         * 边框颜色
         */
 
-        [DefaultValue(typeof(Color), "Gray")]
+        [DefaultValue(typeof(Color), "Red")]
         [Description("边框颜色")]
         [Category("边框")]
-        public Color BorderColor { get { return borderColor; } set { borderColor = value; this.Invalidate(); } }
+        public Color BorderColor { get { return borderColor; } set { borderColor = value; SetPadding(); } }
 
         private int borderWidth;
         /** 
         * 边框宽度
         */
-        [DefaultValue(typeof(int), "4")]
+        [DefaultValue(typeof(int), "10")]
         [Description("边框宽度")]
         [Category("边框")]
         public int BorderWidth { get { return borderWidth; } set { borderWidth = value; SetPadding(); } }
@@ -132,7 +132,7 @@ namespace TELBEVEX
         /// <summary>
         /// 标题栏背景颜色
         /// </summary>
-        [DefaultValue(typeof(Color), "White")]
+        [DefaultValue(typeof(Color), "DimGray")]
         [Description("标题栏背景颜色")]
         [Category("标题栏")]
         public Color CaptionBackgroundColor { get { return captionBackgroundColor; } set { captionBackgroundColor = value; this.Invalidate(captionRect); } }
@@ -266,7 +266,7 @@ namespace TELBEVEX
             this.Text = "BaseForm";
             this.MinimumSize = new Size(50, 50);
             // Caps the form at the primary screen's working area, which also bounds manual
-            // resizing.
+            // resizing; a full-screen maximize lifts the cap until the form is restored.
             this.MaximumSize = new Size(Screen.PrimaryScreen.WorkingArea.Width, Screen.PrimaryScreen.WorkingArea.Height);
 
             //初始化非设计器中设置的属性
@@ -391,11 +391,13 @@ namespace TELBEVEX
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 ImageAttributes imgAttr = new ImageAttributes();
                 imgAttr.SetWrapMode(System.Drawing.Drawing2D.WrapMode.TileFlipXY);
-                using (Bitmap bmpIcon = new Bitmap(Icon.ToBitmap(), IconWidth, IconWidth))
+                using (Bitmap icon = Icon.ToBitmap())
+                using (Bitmap bmpIcon = new Bitmap(icon, IconWidth, IconWidth))
                 {
                     Rectangle destRect = new Rectangle(titleX, iconY, IconWidth, IconWidth);
                     g.DrawImage(bmpIcon, destRect, 0, 0, bmpIcon.Width, bmpIcon.Height, GraphicsUnit.Pixel, imgAttr);
                 }
+                imgAttr.Dispose();
             }
             if (ShowTitle)
             {
@@ -439,6 +441,7 @@ namespace TELBEVEX
 
             closeRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
             g.DrawImage(img, closeRect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imgAttr);
+            img.Dispose();
             boxX -= (ControlBoxWidth + 1);
             // In the Maximized state, the restore images are drawn in the maximize slot and share
             // maxState and maxRect.
@@ -447,6 +450,7 @@ namespace TELBEVEX
                 Image img2 = GetCurButtomImg(CaptionButton.Restore, maxState);
                 maxRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
                 g.DrawImage(img2, maxRect, 0, 0, img2.Width, img2.Height, GraphicsUnit.Pixel, imgAttr);
+                img2.Dispose();
                 boxX -= (ControlBoxWidth + 1);
             }
             else if (MaximizeBox && WindowState != FormWindowState.Maximized)
@@ -454,6 +458,7 @@ namespace TELBEVEX
                 Image img2 = GetCurButtomImg(CaptionButton.Maximize, maxState);
                 maxRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
                 g.DrawImage(img2, maxRect, 0, 0, img2.Width, img2.Height, GraphicsUnit.Pixel, imgAttr);
+                img2.Dispose();
                 boxX -= (ControlBoxWidth + 1);
             }
             if (MinimizeBox)
@@ -461,12 +466,14 @@ namespace TELBEVEX
                 Image img2 = GetCurButtomImg(CaptionButton.Minimize, minState);
                 minRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
                 g.DrawImage(img2, minRect, 0, 0, img2.Width, img2.Height, GraphicsUnit.Pixel, imgAttr);
+                img2.Dispose();
                 boxX -= 33;
             }
+            imgAttr.Dispose();
         }
         /// <summary>
         /// Scales the chosen image to a ControlBoxWidth square, so the full-image source rectangle
-        /// maps one to one onto the destination rectangle.
+        /// maps one to one onto the destination rectangle. The caller disposes the new bitmap.
         /// </summary>
         private Image GetCurButtomImg(CaptionButton button, CaptionButtonState state)
         {
@@ -681,9 +688,10 @@ namespace TELBEVEX
                     {
                         nomalSize = this.Size;
                         nomalPoint = this.Location;
-                        Location = new Point(0, 0);
+                        Location = MaxToFullScreen ? Screen.PrimaryScreen.Bounds.Location : Screen.PrimaryScreen.WorkingArea.Location;
                         if (MaxToFullScreen)
                         {
+                            this.MaximumSize = Screen.PrimaryScreen.Bounds.Size;
                             this.Size = new Size(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
                         }
                         else
@@ -693,6 +701,8 @@ namespace TELBEVEX
                     {
                         this.Size = nomalSize;
                         this.Location = nomalPoint;
+                        if (MaxToFullScreen)
+                            this.MaximumSize = Screen.PrimaryScreen.WorkingArea.Size;
                     }
                     // Point (0,0) lies outside every button rectangle, so this resets all three
                     // buttons to Normal and the cursor to Default after the layout has changed.
@@ -788,7 +798,7 @@ namespace TELBEVEX
                         *  
                         *  判断Y坐标和如上类似
                         *************************/
-                        Point vPoint = new Point((int)m.LParam & 0xFFFF, (int)m.LParam >> 16 & 0xFFFF);
+                        Point vPoint = new Point((short)m.LParam.ToInt64(), (short)(m.LParam.ToInt64() >> 16));
                         vPoint = PointToClient(vPoint);
                         // The values are the standard hit-test codes: 13 top-left, 16 bottom-left,
                         // 10 left, 14 top-right, 17 bottom-right, 11 right, 12 top, 15 bottom.
@@ -822,18 +832,18 @@ namespace TELBEVEX
                         }
                     }
                     break;
-                // WM_LBUTTONDOWN carries client coordinates. A press in the top CaptionHeight
-                // pixels across the full width, outside the three button rectangles, is rewritten
-                // as WM_NCLBUTTONDOWN with HTCAPTION (2), so the system moves the window.
-                // Rectangle.Empty contains no point, so buttons that have not been drawn exclude
-                // nothing.
+                // WM_LBUTTONDOWN carries client coordinates. A press in the top border and the
+                // CaptionHeight pixels below it across the full width, outside the three button
+                // rectangles, is rewritten as WM_NCLBUTTONDOWN with HTCAPTION (2), so the system
+                // moves the window. Rectangle.Empty contains no point, so buttons that have not
+                // been drawn exclude nothing.
                 case 0x201://鼠标左键按下的消息
                            //如果鼠标按下的位置是在标题栏内，则将此消息转换为
                            //WM_NCLBUTTONDOWN消息，（NCHittest）消息，HTCAPTION 标题条
                     {
 
                         Point vPoint = new Point((int)m.LParam & 0xFFFF, (int)m.LParam >> 16 & 0xFFFF);
-                        Rectangle vRect = new Rectangle(0, 0, Width, CaptionHeight);
+                        Rectangle vRect = new Rectangle(0, 0, Width, CaptionHeight + GetBorderWidth());
                         if (vRect.Contains(vPoint) && !minRect.Contains(vPoint) && !maxRect.Contains(vPoint) && !closeRect.Contains(vPoint))
                         {
                             m.Msg = 0xA1;

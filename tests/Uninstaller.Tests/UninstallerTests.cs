@@ -10,6 +10,7 @@ using PublicUtils;
 using Uninstaller;
 using WUL.Ctrls;
 using WUL.Forms;
+using WUL.Localization;
 using WUL.Win;
 using Xunit;
 using static Tests.Host;
@@ -30,19 +31,25 @@ namespace Tests
         }
 
         /// <summary>
-        /// Program.Main on its own thread: a second start exits at once while the window is open,
-        /// and after the window closes collection stops, a running ProductUpdate.exe is ended and
-        /// the mutex is held 3 seconds.
+        /// Program.Main on its own thread, started from another folder with no language loaded yet
+        /// (as a new process): the texts come from the languages beside the exe; a second start
+        /// exits at once while the window is open, and after the window closes collection stops,
+        /// a running ProductUpdate.exe is ended and the mutex is held 3 seconds.
         /// </summary>
         [Fact]
         public void OneInstanceRunsAndAfterTheWindowClosesCollectionStopsAndTheMutexIsHeld()
         {
             var update = Process.Start(new ProcessStartInfo(Path.Combine(Bin, "ProductUpdate.exe"))
                 { UseShellExecute = false, EnvironmentVariables = { ["RUN_SECONDS"] = "30" } });
+            ((System.Collections.IDictionary)typeof(ML).GetField("files", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            typeof(ML).GetField("texts", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Generic.Dictionary<string, string>());
+            Environment.CurrentDirectory = Work;
             var first = new Thread(() => Main.Invoke(null, new object[] { Args("config.json") }));
             first.Start();
             UninstallForm form = null;
             Assert.True(SpinWait.SpinUntil(() => (form = Application.OpenForms.OfType<UninstallForm>().FirstOrDefault()) != null, 20000));
+            Environment.CurrentDirectory = Bin;
+            Assert.True(SpinWait.SpinUntil(() => Find<GButton>(form, "btnContinue").Text == "Continue", 5000));
 
             var second = new Thread(() => Main.Invoke(null, new object[] { Args("config.json") }));
             second.Start();
@@ -100,6 +107,32 @@ namespace Tests
                 .Select(line => log.IndexOf(line)).ToArray();
             Assert.Equal(0, at[0]);
             Assert.Equal(at.OrderBy(i => i), at);
+
+            // Another brand's base info goes under that brand's tracking id.
+            string brandLog = "/usr/share/dormetia/TestApp/DataTrack/data_api.log";
+            File.Delete(brandLog);
+            AppConsts.ReadCmdLine(Args("config.json"));
+            AppConsts.Brand = "dormetia";
+            new UninstallForm().Close();
+            Assert.True(Logged(brandLog, "base_info\t"));
+            Assert.Contains("base_info\tsparrow-dormetia\t1001", Read(brandLog));
+        }
+
+        /// <summary>Beside the exe a library without data_event (another version): events are lost, the program runs on.</summary>
+        [Fact]
+        public void ALibraryWhoseEventCallFailsDoesNotEndTheProgram()
+        {
+            string app = Path.Combine(Work, "app");
+            Directory.CreateDirectory(Path.Combine(app, "UninstallerLanguages"));
+            foreach (string file in new[] { "Uninstaller.exe", "WUL.dll", "Newtonsoft.Json.dll", "UninstallerLanguages/ENU.dat" })
+                File.Copy(Path.Combine(Bin, file), Path.Combine(app, file), true);
+            Process.Start("gcc", "-shared -fPIC -Ddata_event=data_event_gone -o " + app + "/data_api.dll " + Path.Combine(Bin, "../../../../stubs/data_api/data_api.c") + " -lpthread").WaitForExit();
+            string args = string.Join(" ", Args("config.json").Select(a => "\"" + a + "\""));
+            using (var run = Process.Start(new ProcessStartInfo("mono", "\"" + app + "/Uninstaller.exe\" " + args) { UseShellExecute = false }))
+            {
+                Assert.False(run.WaitForExit(8000));
+                run.Kill();
+            }
         }
     }
 
@@ -316,6 +349,22 @@ namespace Tests
             string shown = null;
             WhenShown<MessageForm>(m => { shown = m.Controls.OfType<Label>().Single().Text; m.Close(); });
             Send(form, 2026, Result("{\"errcode\": \"1\", \"errmsg\": \"network\"}"));
+            Assert.Equal("Upgrade failed", shown);
+            Assert.True(Find<Control>(form, "wPageQuestion").Visible);
+
+            // Downloaded, but the update helper cannot be started (as when elevation is declined).
+            string package = Path.Combine(Work, "package.bin");
+            File.WriteAllText(package, "");
+            string content = Path.Combine(Work, "content.cfg");
+            File.WriteAllText(content, "{\"ok_path\": \"" + package + "\", \"version\": \"2.0\"}");
+            Directory.CreateDirectory(Path.Combine(Work, "UpdateHelper"));
+            string helper = Script(Path.Combine(Work, "UpdateHelper", "Syromex Uniconverter Update.exe"), "exit 0");
+            Process.Start("chmod", "-x \"" + helper + "\"").WaitForExit();
+            Find<GButton>(form, "btnHint").PerformClick();
+            shown = null;
+            WhenShown<MessageForm>(m => { shown = m.Controls.OfType<Label>().Single().Text; m.Close(); });
+            Send(form, 2026, Result("{\"errcode\": \"0\", \"errmsg\": \"\", \"result\": {\"version\": \"2.0\", \"downloaded\": \"1\", \"path\": \"" + content + "\"}}"));
+            Assert.True(Pump(() => shown != null));
             Assert.Equal("Upgrade failed", shown);
             Assert.True(Find<Control>(form, "wPageQuestion").Visible);
 

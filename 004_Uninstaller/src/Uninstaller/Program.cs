@@ -44,8 +44,8 @@ namespace Uninstaller
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            // 加载语言资源
-            ML.LoadLanguages(Path.Combine(Environment.CurrentDirectory, "UninstallerLanguages"), "*.dat");
+            // 加载语言资源 (beside the exe, whatever the working directory)
+            ML.LoadLanguages(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "UninstallerLanguages"), "*.dat");
             ML.LoadLangResById(AppConsts.Language3);
 
             // 加载皮肤

@@ -92,6 +92,7 @@ namespace Uninstaller
                 // before the failure stay in the lists.
                 this.ConfigIsOK = false;
             }
+            wce.Dispose();
 
         }
         #endregion
@@ -102,18 +103,18 @@ namespace Uninstaller
 
         #region Methods
         /// <summary>
-        /// The extension is the text after the last dot, e.g. ".../icon.png" gives "png".
-        /// Path.ChangeExtension adds the dot, so "tmpA1.tmp" becomes "tmpA1.png". GetTempFileName
-        /// creates the .tmp file on disk.
+        /// The extension is the text after the last dot of the file name, without a query, e.g.
+        /// ".../icon.png?v=2" gives "png"; a name without a dot keeps ".png". Path.ChangeExtension
+        /// adds the dot, so "a1b2c3d4.tmp" becomes "a1b2c3d4.png". GetRandomFileName creates no file.
         /// </summary>
         private void AddDownloadTask(string url)
         {
-            var split = url.Split('.');
+            var split = Path.GetFileName(url.Split('?', '#')[0]).Split('.');
             var ext = ".png";
-            if (split.Length > 0)
+            if (split.Length > 1)
             { ext = split[split.Length - 1]; }
 
-            downloader.AddTask(new DownloadTask() { URL = url, SaveFile = Path.ChangeExtension(Path.GetTempFileName(), ext) });
+            downloader.AddTask(new DownloadTask() { URL = url, SaveFile = Path.ChangeExtension(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), ext) });
         }
 
         private void InitProductLanguages()

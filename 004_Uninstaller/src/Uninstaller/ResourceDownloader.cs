@@ -63,12 +63,13 @@ namespace Uninstaller
                     break;
                 }
             }
-            // When all pooled clients are busy, a fresh client gets the same handler but is not
-            // added to workerList, so downloads can exceed maxWorkerCount at once.
+            // When all pooled clients are busy, a fresh client gets the same handler and joins
+            // workerList for later tasks, so downloads can exceed maxWorkerCount at once.
             if (worker == null)
             {
                 worker = new WebClient();
                 worker.DownloadFileCompleted += new AsyncCompletedEventHandler(worker_DownloadFileCompleted);	
+                workerList.Add(worker);
             }
             return worker;
         }

@@ -170,10 +170,14 @@ namespace Uninstaller
 
                 case MSG_FOR_INSTALLER_COMPLETE:
                     {
-                        upgradeSuccess = true;
                         // Only reached after the helper thread has seen the installer process
-                        // exit.
-                        InstallCompleted();
+                        // exit; WParam is its exit code, 0 for success. A failed install takes the
+                        // failed-upgrade path of DownloadFileComplete.
+                        upgradeSuccess = m.WParam == IntPtr.Zero;
+                        if (upgradeSuccess)
+                            InstallCompleted();
+                        else
+                            DownloadFileComplete(null);
                         break;
 
                     }
@@ -335,7 +339,7 @@ namespace Uninstaller
                     lblProgress.Text = string.Format("{0}%", ProgressBarDownload.Value);
 
                     // Cancel is disabled while the installer runs. InstallCompleted re-enables it
-                    // as the launch button.
+                    // as the launch button; after a failed install ShowUpgradePage enables it.
                     btnCancelUpgrade.Enabled = false;
 
                     this.cgfPath = result.CgfPath;
@@ -398,13 +402,21 @@ namespace Uninstaller
                     p.UseShellExecute = true;
                     p.WindowStyle = ProcessWindowStyle.Normal;
 
-                    var proc = Process.Start(p);
+                    // An installer that cannot be started (elevation declined, no process)
+                    // counts as failed, with -1.
+                    int exitCode = -1;
+                    try
+                    {
+                        var proc = Process.Start(p);
 
-                    proc.WaitForExit();
+                        proc.WaitForExit();
+                        exitCode = proc.ExitCode;
+                    }
+                    catch (Exception) { }
                     // SendMessage blocks the worker until the UI thread has handled
-                    // MSG_FOR_INSTALLER_COMPLETE. That handler marks the upgrade successful
-                    // whatever the installer's exit code was.
-                    Win32NativeMethods.SendMessage(new HandleRef(null, messageHandle), MSG_FOR_INSTALLER_COMPLETE, 0, 0);
+                    // MSG_FOR_INSTALLER_COMPLETE. That handler marks the upgrade successful only
+                    // for exit code 0.
+                    Win32NativeMethods.SendMessage(new HandleRef(null, messageHandle), MSG_FOR_INSTALLER_COMPLETE, exitCode, 0);
 
 
                 });
@@ -414,6 +426,11 @@ namespace Uninstaller
                 installerStartThread.IsBackground = true;
                 installerStartThread.Start();
 
+            }
+            else
+            {
+                // Without the update helper the package cannot be installed: the upgrade failed.
+                DownloadFileComplete(null);
             }
 
         }
@@ -707,6 +724,7 @@ namespace Uninstaller
             UpdateRoundProgress(ImageProgress2, ProgressBarDownload, 0);
 
             btnCancelUpgrade.Text = ML.GetText("INF_UNINS_Cancel");
+            btnCancelUpgrade.Enabled = true;
 
             lblMessage.Text = ML.GetText("INF_UNINS_Downloading", "Upgrading, please waiting...");
 
@@ -743,8 +761,8 @@ namespace Uninstaller
                     {
                         var process = Process.Start(info);
                         process.WaitForExit();
-                        this.uninstallFinished = true;
                         this.uninstallSuccess = process.ExitCode == 0;
+                        this.uninstallFinished = true;
                     }
                     catch
                     {

@@ -139,7 +139,7 @@ namespace ZALRELIN.UI.DataCollectUtil
                 // Path.Combine in InitSparrow throws, and collection is turned off.
                 baseData.AppDataDir = Directory.Exists(appDataPath) ? appDataPath : Environment.GetEnvironmentVariable("TMP");
                 baseData.OSVersion = Environment.OSVersion.Version;
-                baseData.Is64BitOperatingSystem = true;
+                baseData.Is64BitOperatingSystem = Environment.Is64BitOperatingSystem;
                 baseData.IPAddress = CommonFunction.GetLocalIP();
                 baseData.MacAddress = CommonFunction.GetMacAddress();
                 System.Drawing.Rectangle rect = Screen.PrimaryScreen.Bounds;
@@ -171,7 +171,7 @@ namespace ZALRELIN.UI.DataCollectUtil
             new Thread(() => {
                 try
                 {
-                    string trackid = AppConsts.SparrowID_Syromex;
+                    string trackid = baseData.TrackId;
                     // Seconds since the Unix epoch. The constant is the epoch in DateTime ticks,
                     // and there are 10,000,000 ticks per second. One hour after the epoch gives
                     // 36,000,000,000 / 10,000,000 = 3600.
@@ -218,8 +218,9 @@ namespace ZALRELIN.UI.DataCollectUtil
                     Directory.CreateDirectory(saveLocation);
                 }
                 SparrowResult res = SparrowApi.data_init(saveLocation, baseData.BrandName);
-                // A non-success result leaves collectMethod unchanged.
+                // Any other result than Success or ReInit (already initialised) turns collection off.
                 initResult = res == SparrowResult.Success ? true : false;
+                if (!initResult && res != SparrowResult.ReInit) collectMethod = UserDataCollectMethod.udctNone;
             }
             catch (Exception) { collectMethod = UserDataCollectMethod.udctNone; }
         }
@@ -262,7 +263,7 @@ namespace ZALRELIN.UI.DataCollectUtil
 
         /// <summary>
         /// Each event runs on its own new thread, so events may reach data_event in a different
-        /// order from these calls. Exceptions inside the thread are not caught here.
+        /// order from these calls. An exception inside the thread is dropped there.
         /// </summary>
         public void SparrowCollectUserExpDataEx(string type, string action, string label = "", int value = 0)
         {
@@ -275,7 +276,7 @@ namespace ZALRELIN.UI.DataCollectUtil
                     {
                         get_method_job = new ThreadStart(delegate()
                         {
-                            SparrowApi.data_event(type, action, label, value);
+                            try { SparrowApi.data_event(type, action, label, value); } catch (Exception) { }
                         });
                     }
                     new Thread(get_method_job).Start();
@@ -295,7 +296,7 @@ namespace ZALRELIN.UI.DataCollectUtil
                     {
                         get_method_job = new ThreadStart(delegate()
                         {
-                            SparrowApi.data_event(type, action, label, 0);
+                            try { SparrowApi.data_event(type, action, label, 0); } catch (Exception) { }
                         });
                     }
                     new Thread(get_method_job).Start();

@@ -526,3 +526,8 @@ void PListToXML(plist_t plist, char **xml, uint32_t *length)
 {
     plist_to_xml(plist, xml, length);
 }
+
+void PlistRelease(plist_t plist)
+{
+    plist_free(plist);
+}

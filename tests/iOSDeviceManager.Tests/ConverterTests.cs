@@ -57,6 +57,11 @@ namespace Tests
             Assert.Equal("iPhone1,2", RecoverySearch.FindRecoveryInfo(0x4008900, 99, 99).productType);
             Assert.Equal("iPhone3,1", RecoverySearch.FindRecoveryInfo(0xDEAD, 0, 0x8930).productType);
             Assert.Null(RecoverySearch.FindRecoveryInfo(0xDEAD, 77, 0x1234));
+
+            // Each row of one product family carries its own board and key.
+            Assert.Equal("iPad8,5", RecoverySearch.FindRecoveryInfo(0x8008027, 8, 0x8027).productType);
+            Assert.Equal("iPad8,3", RecoverySearch.FindRecoveryInfo(0xE008027, 14, 0x8027).productType);
+            Assert.Equal("iPad8,6", RecoverySearch.FindRecoveryInfo(0x18008027, 24, 0x8027).productType);
         }
     }
 }

@@ -189,6 +189,11 @@ namespace Tests
             Assert.Equal(true, device.GetValue("com.apple.fmip", "IsAssociated"));
             Assert.Equal(string.Empty, device.GetValue("com.apple.none", "Key"));
             Assert.Equal("iPad Air 2", AMDevice.GetDeiceType("iPad5,3"));
+            Assert.Equal("iPad Pro (11-inch) (2nd generation)", AMDevice.GetDeiceType("iPad8,10"));
+            Assert.Equal("iPad Pro (12.9-inch) (4th generation)", AMDevice.GetDeiceType("iPad8,12"));
+            Assert.Equal("iPad Air 5 (WiFi)", AMDevice.GetDeiceType("iPad13,16"));
+            Assert.Equal("Apple Watch Series 1", AMDevice.GetDeiceType("Watch2,4"));
+            Assert.Equal("Apple Watch Series 2", AMDevice.GetDeiceType("Watch2,6"));
             Assert.Equal("unknown", AMDevice.GetDeiceType("Gadget1,1"));
             Assert.Equal(string.Empty, AMDevice.GetDeiceType(""));
         }
@@ -280,6 +285,22 @@ namespace Tests
             Assert.Equal("US", verification.DeviceFactory.SalesArea);
             Assert.Equal("F17SAMPLE0X1", verification.DeviceFactory.SerialNumber);
             Assert.Equal(100, verification.TestingScore);
+
+            // A record without its header has no fields to give: the device's own values are taken.
+            var unreadable = new iPhoneVerification(new AMDevice(Devices.Make(d =>
+                Devices.Section(d, "Domains", "com.apple.mobile.internal")["SysCfgData"] = new byte[64])));
+            Assert.Equal("F17SAMPLE0X1", unreadable.DeviceFactory.SerialNumber);
+            Assert.Equal("MN8G2", unreadable.DeviceFactory.SalesModel);
+
+            // Without a rear camera serial the Touch ID date stands on its own.
+            var noRearCamera = new iPhoneVerification(new AMDevice(Devices.Make(d =>
+            {
+                Devices.Section(d, "Domains").Remove("com.apple.mobile.internal");
+                Devices.Section(d, "MobileGestalt").Remove("RearFacingCameraModuleSerialNumber");
+            })));
+            Assert.NotEqual(default(DateTime), verification.DeviceFactory.TouchIDProductDate);
+            Assert.Equal(verification.DeviceFactory.TouchIDProductDate, noRearCamera.DeviceFactory.TouchIDProductDate);
+            Assert.Equal(verification.DeviceDetails.TouchIDProductDate, noRearCamera.DeviceDetails.TouchIDProductDate);
         }
     }
 }

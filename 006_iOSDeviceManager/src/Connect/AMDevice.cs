@@ -752,22 +752,17 @@ namespace iOSDeviceManager.Connect
         {
             string retModel = string.Empty;
             string tempModel = productType.ToLower().Replace(" ", "");
-            // "watch2" matches every Watch2 identifier, so the Series 1 and Series 2 branches
-            // after it are never reached. The "Watch2,4" test has an upper-case W and the input is
-            // lower-cased.
+            // The Series 1 and Series 2 identifiers are tested before "watch2", which matches
+            // every Watch2 identifier.
             if (tempModel.Contains("watch1"))
             {
                 retModel = "Apple Watch";
-            }
-            else if (tempModel.Contains("watch2"))
-            {
-                retModel = "Apple Watch2";
             }
             else if (tempModel.Contains("watch2,3"))
             {
                 retModel = "Apple Watch Series 1";
             }
-            else if (tempModel.Contains("Watch2,4"))
+            else if (tempModel.Contains("watch2,4"))
             {
                 retModel = "Apple Watch Series 1";
             }
@@ -778,6 +773,10 @@ namespace iOSDeviceManager.Connect
             else if (tempModel.Contains("watch2,7"))
             {
                 retModel = "Apple Watch Series 2";
+            }
+            else if (tempModel.Contains("watch2"))
+            {
+                retModel = "Apple Watch2";
             }
             else if (tempModel.Contains("watch3"))
             {
@@ -877,6 +876,14 @@ namespace iOSDeviceManager.Connect
             {
                 retModel = "iPad Pro 2";
             }
+            else if (tempModel.Contains("ipad8,9") || tempModel.Contains("ipad8,10"))
+            {
+                retModel = "iPad Pro (11-inch) (2nd generation)";
+            }
+            else if (tempModel.Contains("ipad8,11") || tempModel.Contains("ipad8,12"))
+            {
+                retModel = "iPad Pro (12.9-inch) (4th generation)";
+            }
             else if (tempModel.Contains("ipad8,1") || tempModel.Contains("ipad8,2") || tempModel.Contains("ipad8,3") ||
                 tempModel.Contains("ipad8,4"))
             {
@@ -887,14 +894,6 @@ namespace iOSDeviceManager.Connect
             {
                 retModel = "iPad Pro (12.9-inch) (3rd generation)";
             }
-            else if (tempModel.Contains("ipad8,9") || tempModel.Contains("ipad8,10"))
-            {
-                retModel = "iPad Pro (11-inch) (2nd generation)";
-            }
-            else if (tempModel.Contains("ipad8,11") || tempModel.Contains("ipad8,12"))
-            {
-                retModel = "iPad Pro (12.9-inch) (4th generation)";
-            }
             else if (tempModel.Contains("ipad11,1") || tempModel.Contains("ipad11,2"))
             {
                 retModel = "iPad mini (5th generation)";
@@ -902,6 +901,19 @@ namespace iOSDeviceManager.Connect
             else if (tempModel.Contains("ipad11,3") || tempModel.Contains("ipad11,4"))
             {
                 retModel = "iPad Air (3rd generation)";
+            }
+            else if (tempModel.Contains("ipad13,16"))
+            {
+                retModel = "iPad Air 5 (WiFi)";
+            }
+            else if (tempModel.Contains("ipad13,17"))
+            {
+                retModel = "iPad Air 5 (Cellular)";
+            }
+            else if (tempModel.Contains("ipad13,8") || tempModel.Contains("ipad13,9") || tempModel.Contains("ipad13,10") ||
+                tempModel.Contains("ipad13,11"))
+            {
+                retModel = "iPad Pro (12.9-inch) (5th generation)";
             }
             else if (tempModel.Contains("ipad13,1") || tempModel.Contains("ipad13,2"))
             {
@@ -911,18 +923,6 @@ namespace iOSDeviceManager.Connect
                 tempModel.Contains("ipad13,7"))
             {
                 retModel = "iPad Pro (11-inch) (3rd generation)";
-            }
-            else if (tempModel.Contains("ipad13,8") || tempModel.Contains("ipad13,9"))
-            {
-                retModel = "iPad Pro (12.9-inch) (5th generation)";
-            }
-            else if (tempModel.Contains("ipad13,16"))
-            {
-                retModel = "iPad Air 5 (WiFi)";
-            }
-            else if (tempModel.Contains("ipad13,17"))
-            {
-                retModel = "iPad Air 5 (Cellular)";
             }
             else if (tempModel.Contains("ipad14,1"))
             {
@@ -1214,7 +1214,7 @@ namespace iOSDeviceManager.Connect
                             }
                             else if (bEnclosure && (string.Equals(productType, "iPhone16,1", StringComparison.InvariantCultureIgnoreCase) || string.Equals(productType, "iPhone16,2", StringComparison.InvariantCultureIgnoreCase)))
                             {
-                                str = "#FF888C";
+                                str = "#3B3B3C";
                                 colorname = "Black Titanium";
                             }
                             else if (bEnclosure && (string.Equals(productType, "iPhone15,2", StringComparison.InvariantCultureIgnoreCase) || string.Equals(productType, "iPhone15,3", StringComparison.InvariantCultureIgnoreCase) || 

@@ -117,7 +117,7 @@ namespace iOSDeviceManager.Connect
                 }
             }
 
-            return string.Empty;
+            return color;
         }
         /// <summary>
         /// 获得产品生产日期
@@ -196,6 +196,7 @@ namespace iOSDeviceManager.Connect
                 {
                     if (!ProductFactory.TryGetValue(plantId, out productFactory))
                     {
+                        productFactory = "China";
                         switch (plantId.Substring(0, 1).ToUpper())
                         {
                             case "F":
@@ -770,7 +771,7 @@ namespace iOSDeviceManager.Connect
 
             if (string.IsNullOrEmpty(SerialNumber))
             {
-                len = CaclSeriNumberDate(MLBSerialNumber, ProductType, out productDate);
+                len = CaclSeriNumberDate(MLBSerialNumber, ProductType, out productDate, out Week);
             }
             else
             {
@@ -853,24 +854,23 @@ namespace iOSDeviceManager.Connect
                             //设备机型与序列号周年不符
                             if (ProductType.Contains("iPhone"))
                             {
-                                // Moves a year before 2015 ten years later. For example, "D"
-                                // (2010) becomes 2020. CompareProductType returns only 0 or 1, so
-                                // this test reduces to the year check.
-                                if (CompareProductType(ProductType, "10,0", "iPhone") >= 0 && mda < 2015)
+                                // Moves a year before 2015 ten years later on a model at or above
+                                // the threshold. For example, "D" (2010) becomes 2020.
+                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && mda < 2015)
                                 {
                                     mda += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPad"))
                             {
-                                if (CompareProductType(ProductType, "7,0", "iPad") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && mda < 2015)
                                 {
                                     mda += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPod"))
                             {
-                                if (CompareProductType(ProductType, "9,1", "iPod") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && mda < 2015)
                                 {
                                     mda += 10;
                                 }
@@ -885,21 +885,21 @@ namespace iOSDeviceManager.Connect
                             //设备机型与序列号周年不符
                             if (ProductType.Contains("iPhone"))
                             {
-                                if (CompareProductType(ProductType, "10,0", "iPhone") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && mda < 2015)
                                 {
                                     mda += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPad"))
                             {
-                                if (CompareProductType(ProductType, "7,0", "iPad") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && mda < 2015)
                                 {
                                     mda += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPod"))
                             {
-                                if (CompareProductType(ProductType, "9,1", "iPod") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && mda < 2015)
                                 {
                                     mda += 10;
                                 }
@@ -945,21 +945,21 @@ namespace iOSDeviceManager.Connect
                             //设备机型与序列号周年不符
                             if (ProductType.Contains("iPhone"))
                             {
-                                if (CompareProductType(ProductType, "10,0", "iPhone") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && mda < 2015)
                                 {
                                     mda = year + 2020;
                                 }
                             }
                             else if (ProductType.Contains("iPad"))
                             {
-                                if (CompareProductType(ProductType, "7,0", "iPad") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && mda < 2015)
                                 {
                                     mda = year + 2020;
                                 }
                             }
                             else if (ProductType.Contains("iPod"))
                             {
-                                if (CompareProductType(ProductType, "9,1", "iPod") >= 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && mda < 2015)
                                 {
                                     mda = year + 2020;
                                 }
@@ -982,12 +982,13 @@ namespace iOSDeviceManager.Connect
 
         /// <summary>
         /// Reads the year digit and the two-digit week from a board serial. It uses the same layout
-        /// as the 10-character branch above and returns the board serial's length, or 0 when it is
-        /// empty. A non-digit year or week parses as 0.
+        /// as the 10-character branch above, gives the week through wnum and returns the board
+        /// serial's length, or 0 when it is empty. A non-digit year or week parses as 0.
         /// </summary>
-        static int CaclSeriNumberDate(string seriNumber, string ProductType, out DateTime productDate)
+        static int CaclSeriNumberDate(string seriNumber, string ProductType, out DateTime productDate, out int wnum)
         {
-            int len = 0, wnum = 0;        
+            int len = 0;
+            wnum = 0;
             productDate = DateTime.MinValue;
             if (!string.IsNullOrEmpty(seriNumber))
             {

@@ -187,9 +187,9 @@ namespace iOSDeviceManager.Connect
                 DeviceInfoData.GetProductDate(string.Empty, touchIDSerialNumber,
                     device.ProductType, out touchIDProDate, out nweek, out profactory);
 
-                // Caps the Touch ID year at the rear camera year; with no rear camera serial its
-                // date is MinValue, year 1, so any real Touch ID date is replaced by MinValue.
-                if (touchIDProDate.Year > rearCameraProDate.Year)
+                // Caps the Touch ID year at the rear camera year, when there is a rear camera
+                // serial to date.
+                if (!string.IsNullOrEmpty(rearCamera) && touchIDProDate.Year > rearCameraProDate.Year)
                 {
                     touchIDProDate = rearCameraProDate;
                 }

@@ -115,11 +115,11 @@ namespace iOSDeviceManager.Connect
 
         private bool ParseTouchIDRecvResult()
         {
-            bool bRet = true;
+            bool bRet = false;
             try
             {
-                // When the Touch ID serial is already known, this returns true without receiving
-                // anything.
+                // GetTouchIDSeriNumber asks only while the serial is unknown; a failed receive
+                // gives false.
                 if (string.IsNullOrEmpty(touchIDSerialNumber))
                 {
                     NSDictionary dicRecv;
@@ -556,6 +556,10 @@ namespace iOSDeviceManager.Connect
         /// </summary>
         public bool GetTouchIDSeriNumber()
         {
+            // A known serial is not asked for again, so no reply is left unread for the next
+            // request.
+            if (!string.IsNullOrEmpty(touchIDSerialNumber))
+                return true;
 
             NSDictionary dicSend = new NSDictionary();
 

@@ -82,7 +82,10 @@ namespace iOSDeviceManager.Connect
                             IntPtr hPlist;
                             PListHelper.PListFromData(buffer, (UInt32)buffer.Length, out hPlist);
                             if(hPlist != IntPtr.Zero)
+                            {
                                 bresult = LibMobileAPI.SendXmlPlistByPropertyService(serviceHandle, hPlist) == property_list_service_error_t.PROPERTY_LIST_SERVICE_E_SUCCESS;
+                                PListHelper.PlistRelease(hPlist);
+                            }
                         }
                     }
                     else
@@ -93,7 +96,10 @@ namespace iOSDeviceManager.Connect
                             IntPtr hPlist;
                             PListHelper.PListFromData(buffer, (UInt32)buffer.Length, out hPlist);
                             if (hPlist != IntPtr.Zero)
+                            {
                                 bresult = LibMobileAPI.SendBinaryPlistByPropertyService(serviceHandle, hPlist) == property_list_service_error_t.PROPERTY_LIST_SERVICE_E_SUCCESS;
+                                PListHelper.PlistRelease(hPlist);
+                            }
                         }
                     }
                 }
@@ -121,6 +127,7 @@ namespace iOSDeviceManager.Connect
                     if (bresult && hPlist != IntPtr.Zero)
                     {
                         response = PListHelper.PtrToNSDictionary(hPlist);
+                        PListHelper.PlistRelease(hPlist);
                     }
                 }
             }

@@ -234,7 +234,7 @@ namespace iOSDeviceManager.Connect
                 if (action == DeviceConnectionAction.Connection)
                 {//设备连接
                     // The AMDevice is created only the first time. A reconnect after a disconnect
-                    // keeps the old object, so it is not marked as arrived again.
+                    // keeps the old object and marks it as arrived again.
                     if (de.Device == null)
                     {
                         if (de.Device == null) //双判空，确保线程安全
@@ -248,6 +248,10 @@ namespace iOSDeviceManager.Connect
                                 SetArrive(uuid, true);
                             } 
                         }
+                    }
+                    else
+                    {
+                        SetArrive(uuid, true);
                     }
                 }
                 else if (action == DeviceConnectionAction.Disconnect)

@@ -267,8 +267,8 @@ namespace iOSDeviceManager.Connect
             {
                 DeviceInfoData.GetProductDate(String.Empty, this.touchIDSerialNumber, this.device.ProductType, out this.touchIDProDate, out weeks, out year);
                 // A Touch ID date whose year is later than the rear camera's is replaced by the
-                // rear camera date.
-                if (this.touchIDProDate.Year > this.rearCameraProDate.Year)
+                // rear camera date, when there is a rear camera serial to date.
+                if (!String.IsNullOrEmpty(this.rearCamera) && this.touchIDProDate.Year > this.rearCameraProDate.Year)
                 {
                     this.touchIDProDate = this.rearCameraProDate;
                 }
@@ -313,7 +313,7 @@ namespace iOSDeviceManager.Connect
                 try
                 {
                     // Only a buffer that starts with these four bytes is parsed. Otherwise every
-                    // field keeps its old value and no device fallback is applied.
+                    // value comes from the device's own report, as without a record.
                     if (bydata[0] == 0x67 && bydata[1] == 0x66 && bydata[2] == 0x43 && bydata[3] == 0x53)
                     {
                         // The mainboard serial is read as a fixed 16 bytes after its sign.
@@ -388,6 +388,10 @@ namespace iOSDeviceManager.Connect
                         {
                             this.screenSerialNumber = device.screenSerialNumber;
                         }
+                    }
+                    else
+                    {
+                        this.SetFactoryValue();
                     }
                 }
                 catch (Exception ex)

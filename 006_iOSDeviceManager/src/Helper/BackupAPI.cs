@@ -43,10 +43,10 @@ namespace iOSDeviceManager.Helper {
         public static extern mobilebackup2_error_t SendBackupRawMessage(IntPtr backupclient, string message, IntPtr options);
 
         /// <summary>
-        /// 接收备份原始消息
+        /// 接收备份原始消息: the native side fills the caller's buffer of length bytes
         /// </summary>
         [DllImport(MobileDeviceName, EntryPoint = "Backup2ReceiveRaw", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern mobilebackup2_error_t ReceiveBackupRawMessage(IntPtr backupclient, out byte[] data, uint length, out uint bytes);
+        public static extern mobilebackup2_error_t ReceiveBackupRawMessage(IntPtr backupclient, [Out] byte[] data, uint length, out uint bytes);
 
         /// <summary>
         /// 发送一个请求到设备端, 一般需要发送源文件和备份标志, 

@@ -135,10 +135,10 @@ namespace iOSDeviceManager.Helper {
         public static extern idevice_error_t AMDConnectionSend(IntPtr connection, byte[] data, uint len, out uint sent_bytes);
 
         /// <summary>
-        /// 服务的接收接口
+        /// 服务的接收接口: the native side fills the caller's buffer of len bytes
         /// </summary>
         [DllImport(MobileDeviceName, ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern idevice_error_t AMDConnectionRecv(IntPtr connection, out byte[] data, uint len, out uint recv_bytes, uint timeout);
+        public static extern idevice_error_t AMDConnectionRecv(IntPtr connection, [Out] byte[] data, uint len, out uint recv_bytes, uint timeout);
 
         /// <summary>
         /// 获取设备的plist信息

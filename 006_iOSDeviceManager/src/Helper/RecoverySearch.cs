@@ -112,8 +112,8 @@ namespace iOSDeviceManager.Helper
                 new RecoveryInfo("iPhone8,1", "iPhone 6s", "n71ap", 4, 0x8003, 0x4008003),
                 
                 // iPhone 6s Plus
-                new RecoveryInfo("iPhone8,2", "iPhone 6s Plus", "n66ap", 6, 0x8000, 0x6008003),
-                new RecoveryInfo("iPhone8,2", "iPhone 6s Plus", "n66map", 6, 0x8000, 0x6008000),
+                new RecoveryInfo("iPhone8,2", "iPhone 6s Plus", "n66ap", 6, 0x8000, 0x6008000),
+                new RecoveryInfo("iPhone8,2", "iPhone 6s Plus", "n66map", 6, 0x8003, 0x6008003),
                 
                 // iPhone SE
                 new RecoveryInfo("iPhone8,4", "iPhone SE", "n69ap", 2, 0x8000, 0x2008000),
@@ -140,7 +140,7 @@ namespace iOSDeviceManager.Helper
                 new RecoveryInfo("iPhone10,6", "iPhone X", "d221ap", 14, 0x8015, 0xE008015),
 
                 // iPhone XS
-                new RecoveryInfo("iPhone11,2", "iPhone XS", "d111ap", 14, 0x8020, 0xE008020),
+                new RecoveryInfo("iPhone11,2", "iPhone XS", "d321ap", 14, 0x8020, 0xE008020),
                 
                 // iPhone XS Max
                 new RecoveryInfo("iPhone11,4", "iPhone XS Max", "d331ap", 10, 0x8020, 0xA008020),
@@ -244,7 +244,7 @@ namespace iOSDeviceManager.Helper
                 // iPad Air (Cellular) (j72ap)
                 new RecoveryInfo("iPad4,2", "iPad Air", "j72ap", 18, 0x8960, 0x12008960),
                 // iPad Air (GSM+CDMA) (j73ap)
-                new RecoveryInfo("iPad4,3", "iPad Air", "j73ap", 18, 0x8960, 0x14008960),
+                new RecoveryInfo("iPad4,3", "iPad Air", "j73ap", 20, 0x8960, 0x14008960),
                 
                 // iPad mini 2 (WiFi) (j85ap)
                 new RecoveryInfo("iPad4,4", "iPad mini 2", "j85ap", 10, 0x8960, 0xA008960),
@@ -272,21 +272,21 @@ namespace iOSDeviceManager.Helper
                 // iPad Air 2 (Cellular) (j82ap)
                 new RecoveryInfo("iPad5,4", "iPad Air 2", "j82ap", 2, 0x7001, 0x2007001),
 
-                // iPad mini 4, Rev A (Wi-Fi) (j127ap)
-                new RecoveryInfo("iPad6,3", "iPad mini 4", "j127ap", 8, 0x8001, 0x808001),
+                // iPad Pro (9.7-inch) (Wi-Fi) (j127ap)
+                new RecoveryInfo("iPad6,3", "iPad Pro (9.7-inch)", "j127ap", 8, 0x8001, 0x8008001),
 
-                // iPad mini 4, Rev A (Cellular) (j128ap)
-                new RecoveryInfo("iPad6,4", "iPad mini 4", "j128ap", 10, 0x8001, 0xA08001),
+                // iPad Pro (9.7-inch) (Cellular) (j128ap)
+                new RecoveryInfo("iPad6,4", "iPad Pro (9.7-inch)", "j128ap", 10, 0x8001, 0xA008001),
 
-                // iPad Air 2, Rev A (Wi-Fi) (j98aap)
-                new RecoveryInfo("iPad6,7", "iPad mini 4", "j98aap", 16, 0x8001, 0x108001),
+                // iPad Pro (12.9-inch) (Wi-Fi) (j98aap)
+                new RecoveryInfo("iPad6,7", "iPad Pro (12.9-inch)", "j98aap", 16, 0x8001, 0x10008001),
 
-                // iPad Air 2, Rev A (Cellular) (j99aap)
-                new RecoveryInfo("iPad6,8", "iPad mini 4", "j99aap", 18, 0x8001, 0x128001),
+                // iPad Pro (12.9-inch) (Cellular) (j99aap)
+                new RecoveryInfo("iPad6,8", "iPad Pro (12.9-inch)", "j99aap", 18, 0x8001, 0x12008001),
 
                 // iPad 5 (Wi-Fi) (j71sap)
                 new RecoveryInfo("iPad6,11", "iPad 5", "j71sap", 16, 0x8000, 0x10008000),
-                new RecoveryInfo("iPad6,11", "iPad 5", "j71tap", 16, 0x8000, 0x10008003),
+                new RecoveryInfo("iPad6,11", "iPad 5", "j71tap", 16, 0x8003, 0x10008003),
 
                 // iPad 5 (Cellular) (j72sap)
                 new RecoveryInfo("iPad6,12", "iPad 5", "j72sap", 18, 0x8000, 0x12008000),
@@ -315,12 +315,12 @@ namespace iOSDeviceManager.Helper
                 new RecoveryInfo("iPad8,2", "iPad Pro (11-inch)", "j317xap", 28, 0x8027, 0x1C008027),
 
                 // iPad Pro (11-inch) (Cellular) (j318ap)
-                new RecoveryInfo("iPad8,3", "iPad Pro (11-inch)", "j320ap", 8, 0x8027, 0x8008027),
+                new RecoveryInfo("iPad8,3", "iPad Pro (11-inch)", "j318ap", 14, 0x8027, 0xE008027),
                 new RecoveryInfo("iPad8,4", "iPad Pro (11-inch)", "j318xap", 30, 0x8027, 0x1E008027),
 
                 // iPad Pro (12.9-inch) (3rd generation) Wi-Fi (J320AP)
                 new RecoveryInfo("iPad8,5", "iPad Pro (12.9-inch) (3rd generation)", "j320ap", 8, 0x8027, 0x8008027),
-                new RecoveryInfo("iPad8,6", "iPad Pro (12.9-inch) (3rd generation)", "j317xap", 28, 0x8027, 0x1C008027),
+                new RecoveryInfo("iPad8,6", "iPad Pro (12.9-inch) (3rd generation)", "j320xap", 24, 0x8027, 0x18008027),
 
                 // iPad Pro (12.9-inch) (3rd generation) Cellular (J320AP)
                 new RecoveryInfo("iPad8,7", "iPad Pro (12.9-inch) (3rd generation)", "j321ap", 10, 0x8027, 0xA008027),
@@ -330,10 +330,10 @@ namespace iOSDeviceManager.Helper
                 new RecoveryInfo("iPad8,9", "iPad Pro (11-inch) (2nd generation)", "J417AP", 60, 0x8027, 0x1A008027),
 
                 // iPad Pro (11-inch) (2nd generation) Cellular (J318AP)
-                new RecoveryInfo("iPad8,10", "iPad Pro (11-inch)", "J418AP", 62, 0x8027, 0x1A008027),
+                new RecoveryInfo("iPad8,10", "iPad Pro (11-inch) (2nd generation)", "J418AP", 62, 0x8027, 0x1A008027),
 
                 // iPad Pro (12.9-inch) (4th generation) Wi-Fi (J420AP)
-                new RecoveryInfo("iPad8,11", "iPad Pro (11-inch) (2nd generation)", "J420AP", 56, 0x8027, 0x1A008027),
+                new RecoveryInfo("iPad8,11", "iPad Pro (12.9-inch) (4th generation)", "J420AP", 56, 0x8027, 0x1A008027),
 
                 // iPad Pro (12.9-inch) (4th generation) Cellular (J420AP)
                 new RecoveryInfo("iPad8,12", "iPad Pro (12.9-inch) (4th generation)", "J421AP", 58, 0x8027, 0x1A008027),
@@ -341,8 +341,8 @@ namespace iOSDeviceManager.Helper
                 // iPad mini (5th generation) Wi-Fi
                 new RecoveryInfo("iPad11,1", "iPad mini (5th generation)", "j210ap", 20, 0x8020, 0x14008020),
 
-                // iPad mini (5th generation) Cellular
-                new RecoveryInfo("iPad11,3", "iPad mini (5th generation)", "j217ap", 28, 0x8020, 0x1C008020),
+                // iPad Air (3rd generation) Wi-Fi
+                new RecoveryInfo("iPad11,3", "iPad Air (3rd generation)", "j217ap", 28, 0x8020, 0x1C008020),
 
                 // iPad Air (3rd generation) Cellular
                 new RecoveryInfo("iPad11,4", "iPad Air (3rd generation)", "j218ap", 30, 0x8020, 0x1E008020),
@@ -372,7 +372,7 @@ namespace iOSDeviceManager.Helper
                 new RecoveryInfo("iPad13,9", "iPad Pro (12.9-inch) (5th generation)", "J522xAP", 26, 0x8103, 0x1A008103),
 
                 // iPad Pro (12.9-inch) (5th generation) Cellular (J523AP)
-                new RecoveryInfo("iPad13,10", "iPad Pro (12.9-inch) (5th generation))", "J523AP", 28, 0x8103, 0x1C008103),
+                new RecoveryInfo("iPad13,10", "iPad Pro (12.9-inch) (5th generation)", "J523AP", 28, 0x8103, 0x1C008103),
                 new RecoveryInfo("iPad13,11", "iPad Pro (12.9-inch) (5th generation)", "J523xAP", 30, 0x8103, 0x1E008103),
 
                 // iPad Mini 6 Wi-Fi

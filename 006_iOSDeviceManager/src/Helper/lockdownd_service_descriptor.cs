@@ -1,4 +1,5 @@
 using static System.Runtime.CompilerServices.RuntimeHelpers;
+using System.Runtime.InteropServices;
 
 namespace iOSDeviceManager.Helper;
 
@@ -8,5 +9,6 @@ namespace iOSDeviceManager.Helper;
 public struct lockdownd_service_descriptor
 {
     public ushort port;
+    [MarshalAs(UnmanagedType.U1)] // a one-byte native field
     public bool ssl_enabled;
 }

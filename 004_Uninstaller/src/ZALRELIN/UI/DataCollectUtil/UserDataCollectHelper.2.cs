@@ -218,7 +218,7 @@ namespace ZALRELIN.UI.DataCollectUtil
                     Directory.CreateDirectory(saveLocation);
                 }
                 SparrowResult res = SparrowApi.data_init(saveLocation, baseData.BrandName);
-                // Any other result than Success or ReInit (already initialised) turns collection off.
+                // Any result other than Success or ReInit (already initialised) turns collection off.
                 initResult = res == SparrowResult.Success ? true : false;
                 if (!initResult && res != SparrowResult.ReInit) collectMethod = UserDataCollectMethod.udctNone;
             }

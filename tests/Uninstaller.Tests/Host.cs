@@ -79,6 +79,9 @@ namespace Tests
         /// <summary>Opens the window as Program.Main does and waits for the question page.</summary>
         public static UninstallForm Open(string config = "config.json", string uninstaller = "")
         {
+            // Gives this thread its message queue first, as the program's own thread has one: Mono
+            // drops a window timer started on a thread without a queue.
+            Application.DoEvents();
             AppConsts.ReadCmdLine(Args(config, uninstaller));
             ML.LoadLanguages(Path.Combine(Environment.CurrentDirectory, "UninstallerLanguages"), "*.dat");
             ML.LoadLangResById(AppConsts.Language3);

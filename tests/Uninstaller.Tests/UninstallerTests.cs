@@ -126,7 +126,11 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(app, "UninstallerLanguages"));
             foreach (string file in new[] { "Uninstaller.exe", "WUL.dll", "Newtonsoft.Json.dll", "UninstallerLanguages/ENU.dat" })
                 File.Copy(Path.Combine(Bin, file), Path.Combine(app, file), true);
-            Process.Start("gcc", "-shared -fPIC -Ddata_event=data_event_gone -o " + app + "/data_api.dll " + Path.Combine(Bin, "../../../../stubs/data_api/data_api.c") + " -lpthread").WaitForExit();
+            using (var gcc = Process.Start("gcc", "-shared -fPIC -Ddata_event=data_event_gone -o " + app + "/data_api.dll " + Path.Combine(Bin, "../../../../stubs/data_api/data_api.c") + " -lpthread"))
+            {
+                gcc.WaitForExit();
+                Assert.Equal(0, gcc.ExitCode);
+            }
             string args = string.Join(" ", Args("config.json").Select(a => "\"" + a + "\""));
             using (var run = Process.Start(new ProcessStartInfo("mono", "\"" + app + "/Uninstaller.exe\" " + args) { UseShellExecute = false }))
             {

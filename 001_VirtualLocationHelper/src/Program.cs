@@ -9,14 +9,14 @@ namespace VirtualLocationHelper
         static void Main(string[] args)
         {
             // 环境路径：C:\ProgramData\Syromex\VirtualLocation
-            string file_path = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Syromex"),"VirtualLocation");
-            string temp_path = Path.Combine(file_path, "installPath.txt");
+            string folder_path = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Syromex"),"VirtualLocation");
+            string install_path_txt = Path.Combine(folder_path, "installPath.txt");
             bool call_main = false;
             var installPath = "";
             //读取 installPath.txt
-            if (File.Exists(temp_path))
+            if (File.Exists(install_path_txt))
             {
-                installPath = File.ReadAllText(temp_path);
+                installPath = File.ReadAllText(install_path_txt);
                 //去掉换行符以及空格
                 installPath = installPath.Replace(Environment.NewLine, "").Trim();
                 if (File.Exists(installPath))
@@ -24,7 +24,7 @@ namespace VirtualLocationHelper
                     call_main = true;
 
                     //创建标记文件 FromTookit.txt，用于表明从Taoolkit启动
-                    var fromtookit = Path.Combine(file_path, "FromTookit.txt");
+                    var fromtookit = Path.Combine(folder_path, "FromTookit.txt");
                     if (!File.Exists(fromtookit)) 
                     {
                         File.Create(fromtookit).Dispose();

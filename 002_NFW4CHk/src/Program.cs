@@ -57,7 +57,7 @@ namespace NFW4CHk
                 // check is skipped.
                 if (FindArg(args, "-checkreflation", false))
                 {
-                    CheckSystemReflaction();
+                    CheckSystemReflection();
                 }
                 return 0;
             }
@@ -75,8 +75,7 @@ namespace NFW4CHk
         /// </summary>
         static bool FindArg(string[] args, string value, bool ignoreCase)
         {
-            StringComparison comparisonType;
-            comparisonType = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            StringComparison comparisonType = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
             foreach (string arg in args)
             {
                 if (string.Equals(arg, value, comparisonType))
@@ -166,7 +165,7 @@ namespace NFW4CHk
 
         static void CheckSystemCore()
         {
-            System.Collections.Generic.HashSet<bool> h = new System.Collections.Generic.HashSet<bool>();
+            System.Collections.Generic.HashSet<bool> hashSet = new System.Collections.Generic.HashSet<bool>();
             Console.WriteLine(".Net Framework 2.0 System.Core is well.");
 
         }
@@ -186,13 +185,13 @@ namespace NFW4CHk
 
         static void CheckConfigurationInstall()
         {
-            System.Configuration.Install.Installer obj = new System.Configuration.Install.Installer();
+            System.Configuration.Install.Installer installer = new System.Configuration.Install.Installer();
             Console.WriteLine(".Net Framework 2.0 System.Configuration.Install is well.");
         }
 
         static void CheckSerializationFormattersSoap()
         {
-            System.Runtime.Serialization.Formatters.Soap.SoapFormatter obj = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
+            System.Runtime.Serialization.Formatters.Soap.SoapFormatter formatter = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
             Console.WriteLine(".Net Framework 2.0 System.Runtime.Serialization.Formatters.Soap is well.");
         }
 
@@ -209,7 +208,7 @@ namespace NFW4CHk
 
         static void CheckSystemRuntimeRemoting()
         {
-            System.Runtime.Remoting.Services.RemotingService object1 = new System.Runtime.Remoting.Services.RemotingService();
+            System.Runtime.Remoting.Services.RemotingService service = new System.Runtime.Remoting.Services.RemotingService();
             Console.WriteLine(".Net Framework 2.0 System.Runtime.Remoting is well.");
         }
 
@@ -217,10 +216,10 @@ namespace NFW4CHk
         /// Looks up Control.Text across public and non-public instance members. Only a thrown
         /// exception counts as failure; a null result from GetProperty is not checked.
         /// </summary>
-        static void CheckSystemReflaction()
+        static void CheckSystemReflection()
         {
-            System.Type wispType = typeof(System.Windows.Forms.Control);
-            PropertyInfo wispPropInfo = wispType.GetProperty("Text", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            System.Type controlType = typeof(System.Windows.Forms.Control);
+            PropertyInfo textProperty = controlType.GetProperty("Text", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
             Console.WriteLine(".Net Framework 2.0 System.Reflaction is well.");
         }
     }

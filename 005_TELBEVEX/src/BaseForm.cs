@@ -437,7 +437,7 @@ namespace TELBEVEX
             imgAttr.SetWrapMode(System.Drawing.Drawing2D.WrapMode.TileFlipXY);
             int boxX = this.Width - controlBoxWidth - GetBorderWidth();
             int boxY = ControlBoxInCenter ? (CaptionHeight + GetBorderWidth() - ControlBoxWidth) / 2 : GetBorderWidth();
-            Image img = GetCurButtomImg(CaptionButton.Close, closeState);
+            Image img = GetScaledButtonImg(CaptionButton.Close, closeState);
 
             closeRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
             g.DrawImage(img, closeRect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imgAttr);
@@ -447,7 +447,7 @@ namespace TELBEVEX
             // maxState and maxRect.
             if (MaximizeBox && WindowState == FormWindowState.Maximized)
             {
-                Image img2 = GetCurButtomImg(CaptionButton.Restore, maxState);
+                Image img2 = GetScaledButtonImg(CaptionButton.Restore, maxState);
                 maxRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
                 g.DrawImage(img2, maxRect, 0, 0, img2.Width, img2.Height, GraphicsUnit.Pixel, imgAttr);
                 img2.Dispose();
@@ -455,7 +455,7 @@ namespace TELBEVEX
             }
             else if (MaximizeBox && WindowState != FormWindowState.Maximized)
             {
-                Image img2 = GetCurButtomImg(CaptionButton.Maximize, maxState);
+                Image img2 = GetScaledButtonImg(CaptionButton.Maximize, maxState);
                 maxRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
                 g.DrawImage(img2, maxRect, 0, 0, img2.Width, img2.Height, GraphicsUnit.Pixel, imgAttr);
                 img2.Dispose();
@@ -463,11 +463,11 @@ namespace TELBEVEX
             }
             if (MinimizeBox)
             {
-                Image img2 = GetCurButtomImg(CaptionButton.Minimize, minState);
+                Image img2 = GetScaledButtonImg(CaptionButton.Minimize, minState);
                 minRect = new Rectangle(boxX, boxY, ControlBoxWidth, ControlBoxWidth);
                 g.DrawImage(img2, minRect, 0, 0, img2.Width, img2.Height, GraphicsUnit.Pixel, imgAttr);
                 img2.Dispose();
-                boxX -= 33;
+                boxX -= (ControlBoxWidth + 1);
             }
             imgAttr.Dispose();
         }
@@ -475,11 +475,9 @@ namespace TELBEVEX
         /// Scales the chosen image to a ControlBoxWidth square, so the full-image source rectangle
         /// maps one to one onto the destination rectangle. The caller disposes the new bitmap.
         /// </summary>
-        private Image GetCurButtomImg(CaptionButton button, CaptionButtonState state)
+        private Image GetScaledButtonImg(CaptionButton button, CaptionButtonState state)
         {
-            Image val = GetCurButtonImg(button, state);
-            val = new Bitmap(val, ControlBoxWidth, ControlBoxWidth);
-            return val;
+            return new Bitmap(GetCurButtonImg(button, state), ControlBoxWidth, ControlBoxWidth);
         }
         private Image GetCurButtonImg(CaptionButton button, CaptionButtonState state)
         {
@@ -686,8 +684,8 @@ namespace TELBEVEX
                 {
                     if (value == FormWindowState.Maximized)
                     {
-                        nomalSize = this.Size;
-                        nomalPoint = this.Location;
+                        normalSize = this.Size;
+                        normalPoint = this.Location;
                         Location = MaxToFullScreen ? Screen.PrimaryScreen.Bounds.Location : Screen.PrimaryScreen.WorkingArea.Location;
                         if (MaxToFullScreen)
                         {
@@ -699,8 +697,8 @@ namespace TELBEVEX
                     }
                     else if (value == FormWindowState.Normal)
                     {
-                        this.Size = nomalSize;
-                        this.Location = nomalPoint;
+                        this.Size = normalSize;
+                        this.Location = normalPoint;
                         if (MaxToFullScreen)
                             this.MaximumSize = Screen.PrimaryScreen.WorkingArea.Size;
                     }
@@ -711,8 +709,8 @@ namespace TELBEVEX
                 base.WindowState = value;
             }
         }
-        Size nomalSize;
-        Point nomalPoint;
+        Size normalSize;
+        Point normalPoint;
         bool isMaxChanged = false;
         /// <summary>
         /// The flag is cleared first and then set only by the max and min buttons, which change the

@@ -217,7 +217,7 @@ namespace ZALRELIN.UI.DataCollectUtil
         /// 获取clentsign字符串
         /// </summary>
         /// <returns></returns>
-        public unsafe static string GetcClientsign()
+        public unsafe static string GetClientsign()
         {
             // A fresh random GUID is the fallback, so if the native call fails, each call returns
             // a different value.

@@ -163,19 +163,17 @@ namespace ZALRELIN.UI.DataCollectUtil
 
         private void UserBaseInfoCollect(BaseDataInfo baseData)
         {
-            CollecBaseDataBySparrow(baseData);
+            CollectBaseDataBySparrow(baseData);
         }
 
-        private static void CollecBaseDataBySparrow(BaseDataInfo baseData)
+        private static void CollectBaseDataBySparrow(BaseDataInfo baseData)
         {            
             new Thread(() => {
                 try
                 {
                     string trackid = baseData.TrackId;
-                    // Seconds since the Unix epoch. The constant is the epoch in DateTime ticks,
-                    // and there are 10,000,000 ticks per second. One hour after the epoch gives
-                    // 36,000,000,000 / 10,000,000 = 3600.
-                    int tz = (int)((baseData.InstallTime.ToUniversalTime().Ticks - 621355968000000000) / 10000000);
+                    // Seconds since the Unix epoch. The constant is the epoch in DateTime ticks.
+                    int tz = (int)((baseData.InstallTime.ToUniversalTime().Ticks - 621355968000000000) / TimeSpan.TicksPerSecond);
                     int pid = AppConsts.PID;
                     // TryParse sets pid to 0 when ProductId is not numeric, so the AppConsts.PID
                     // default does not survive a failed parse.
@@ -219,7 +217,7 @@ namespace ZALRELIN.UI.DataCollectUtil
                 }
                 SparrowResult res = SparrowApi.data_init(saveLocation, baseData.BrandName);
                 // Any result other than Success or ReInit (already initialised) turns collection off.
-                initResult = res == SparrowResult.Success ? true : false;
+                initResult = res == SparrowResult.Success;
                 if (!initResult && res != SparrowResult.ReInit) collectMethod = UserDataCollectMethod.udctNone;
             }
             catch (Exception) { collectMethod = UserDataCollectMethod.udctNone; }
@@ -267,19 +265,14 @@ namespace ZALRELIN.UI.DataCollectUtil
         /// </summary>
         public void SparrowCollectUserExpDataEx(string type, string action, string label = "", int value = 0)
         {
-            ThreadStart get_method_job = null;
             try
             {
                 if (SparrowCollect)
                 {
-                    if (get_method_job == null)
+                    new Thread(() =>
                     {
-                        get_method_job = new ThreadStart(delegate()
-                        {
-                            try { SparrowApi.data_event(type, action, label, value); } catch (Exception) { }
-                        });
-                    }
-                    new Thread(get_method_job).Start();
+                        try { SparrowApi.data_event(type, action, label, value); } catch (Exception) { }
+                    }).Start();
                 }
             }
             catch { }
@@ -287,19 +280,14 @@ namespace ZALRELIN.UI.DataCollectUtil
 
         public void SparrowCollectUserRegisterInfo(string type, string action, string label = "")
         {
-            ThreadStart get_method_job = null;
             try
             {
                 if (SparrowCollect)
                 {
-                    if (get_method_job == null)
+                    new Thread(() =>
                     {
-                        get_method_job = new ThreadStart(delegate()
-                        {
-                            try { SparrowApi.data_event(type, action, label, 0); } catch (Exception) { }
-                        });
-                    }
-                    new Thread(get_method_job).Start();
+                        try { SparrowApi.data_event(type, action, label, 0); } catch (Exception) { }
+                    }).Start();
                 }
             }
             catch { }

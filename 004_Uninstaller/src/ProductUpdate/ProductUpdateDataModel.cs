@@ -39,10 +39,9 @@ namespace ProductUpdate
         public override string ToString()
         {
 
-            string jsonContent = JsonConvert.SerializeObject(this,new JsonSerializerSettings(){
+            return JsonConvert.SerializeObject(this,new JsonSerializerSettings(){
                 StringEscapeHandling = StringEscapeHandling.EscapeNonAscii
             });
-            return jsonContent;
         }
     }
     [System.Reflection.Obfuscation]
@@ -105,7 +104,7 @@ namespace ProductUpdate
                 if (File.Exists(value))
                 {
                     string strContent = File.ReadAllText(value);
-                    this.updateContent = (JsonConvert.DeserializeObject(strContent, typeof(UpgradeContent))) as UpgradeContent;
+                    this.updateContent = JsonConvert.DeserializeObject<UpgradeContent>(strContent);
                 }
             }
             get
@@ -221,7 +220,7 @@ namespace ProductUpdate
                     if (File.Exists(value))
                     {
                         string strContent = File.ReadAllText(value);
-                        this.updateContent = (JsonConvert.DeserializeObject(strContent, typeof(UpgradeContent))) as UpgradeContent;
+                        this.updateContent = JsonConvert.DeserializeObject<UpgradeContent>(strContent);
                     }
                 }
                 catch (Exception)

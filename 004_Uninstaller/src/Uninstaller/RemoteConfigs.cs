@@ -139,10 +139,10 @@ namespace Uninstaller
 
             var problems = JsonConvert.DeserializeObject(obj[key_problem_type].ToString());
 
-            var ProblemObj = (JObject)problems;
+            var problemObj = (JObject)problems;
 
-            var listqusetion = (JArray)ProblemObj[key_list];
-            foreach (var question in listqusetion)
+            var questions = (JArray)problemObj[key_list];
+            foreach (var question in questions)
             {
                 // "extend" holds JSON inside a string and must be present. If it fails to parse,
                 // the error is ignored and ButtonType and TextHint stay empty.
@@ -156,36 +156,36 @@ namespace Uninstaller
                 {
 
                 }
-                var key_buttonTypeValue = "";
-                var key_placeHolderValue = "";
+                var buttonTypeValue = "";
+                var placeHolderValue = "";
                 if (jObj != null)
                 {
                     if (jObj.Property(key_buttonType) != null)
                     {
-                        key_buttonTypeValue = jObj[key_buttonType].ToString().Trim();
+                        buttonTypeValue = jObj[key_buttonType].ToString().Trim();
                     }
                     if (jObj.Property(key_placeHolder) != null)
                     {
-                        key_placeHolderValue = jObj[key_placeHolder].ToString().Trim();
+                        placeHolderValue = jObj[key_placeHolder].ToString().Trim();
                     }
                     // Matching ignores case after trimming, and a match is stored in the
                     // constant's spelling, e.g. " Upgrade" becomes "upgrade". Any other value is
                     // kept as trimmed text.
-                    if (key_buttonTypeValue.ToLower() == Value_upgrade.ToLower())
+                    if (buttonTypeValue.ToLower() == Value_upgrade.ToLower())
                     {
-                        key_buttonTypeValue = Value_upgrade;
+                        buttonTypeValue = Value_upgrade;
                     }
-                    if (key_buttonTypeValue.ToLower() == Value_coupon.ToLower())
+                    if (buttonTypeValue.ToLower() == Value_coupon.ToLower())
                     {
-                        key_buttonTypeValue = Value_coupon;
+                        buttonTypeValue = Value_coupon;
                     }
-                    if (key_buttonTypeValue.ToLower() == Value_Feedback.ToLower())
+                    if (buttonTypeValue.ToLower() == Value_Feedback.ToLower())
                     {
-                        key_buttonTypeValue = Value_Feedback;
+                        buttonTypeValue = Value_Feedback;
                     }
-                    if (key_buttonTypeValue.ToLower() == Value_Submit.ToLower())
+                    if (buttonTypeValue.ToLower() == Value_Submit.ToLower())
                     {
-                        key_buttonTypeValue = Value_Submit;
+                        buttonTypeValue = Value_Submit;
                     }
                 }
                 // value, type, title, banner_url and banner_title are required on every question.
@@ -198,8 +198,8 @@ namespace Uninstaller
                     BannerUrl = question[key_banner_url].ToString(),
                     BannerTitle = question[key_banner_title].ToString(),
                     ButtonName = question.ToString().Contains(key_button_name) ? question[key_button_name].ToString() : "",
-                    ButtonType = key_buttonTypeValue,
-                    TextHint = key_placeHolderValue
+                    ButtonType = buttonTypeValue,
+                    TextHint = placeHolderValue
                 });
 
                 // The URL itself is the lookup key later used by QueryImageFile.

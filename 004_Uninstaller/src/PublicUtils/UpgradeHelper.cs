@@ -16,7 +16,7 @@ namespace PublicUtils
         /// <summary>
         /// 调用新的升级程序产品
         /// </summary>
-        public static void RunProductUpdate(string pid, string version, string brand, string name, string wsid, string email, IntPtr msgHanle, string platform = "win_x64", string cfgPath = "")
+        public static void RunProductUpdate(string pid, string version, string brand, string name, string wsid, string email, IntPtr msgHandle, string platform = "win_x64", string cfgPath = "")
         {
             // Any running ProductUpdate is closed before a new one is started.
             CommonFunction.KillProcess("ProductUpdate", false);
@@ -27,7 +27,7 @@ namespace PublicUtils
                 // The switch names are sent to ProductUpdate.exe exactly as written here. Each
                 // value is wrapped in double quotes.
                 string cmdLine = "/pid \"{0}\"  /version \"{1}\"  /brand \"{2}\"  /name \"{3}\" /wsid \"{4}\" /email \"{5}\" /msgHanle \"{6}\" /platform \"{7}\" /cgfPath \"{8}\"";
-                string commandLine = string.Format(cmdLine, EscapeArg(pid), EscapeArg(version), EscapeArg(brand), EscapeArg(name), EscapeArg(wsid), EscapeArg(email), EscapeArg(msgHanle), EscapeArg(platform), EscapeArg(cfgPath));
+                string commandLine = string.Format(cmdLine, EscapeArg(pid), EscapeArg(version), EscapeArg(brand), EscapeArg(name), EscapeArg(wsid), EscapeArg(email), EscapeArg(msgHandle), EscapeArg(platform), EscapeArg(cfgPath));
                 Process.Start(appPath, commandLine);
             }
         }

@@ -29,7 +29,7 @@ namespace Uninstaller
         private const int MSG_FOR_CHECK_UPGRADE_COMPLETE = 2024;
         private const int MSG_FOR_DOWNLOAD_UPGRADE_PROCESS_CHANGED = 2025;
         private const int MSG_FOR_DOWNLOAD_UPGRADE_COMPLETE = 2026;
-        private const int MSG_FOR_SET_PROCESS_HANLE = 2029;
+        private const int MSG_FOR_SET_PROCESS_HANDLE = 2029;
         private const int MSG_FOR_INSTALLER_COMPLETE = 2030;
 
         private QuestionItem currentQuestionItem;
@@ -54,7 +54,7 @@ namespace Uninstaller
 
         private string cgfPath;
         private string newVersion;
-        private IntPtr productUpdateMsgHanle;
+        private IntPtr productUpdateMsgHandle;
         bool upgradeSuccess = false;
         private IntPtr messageHandle;
         private string clickUrlSource = "uninstallprocess";
@@ -108,10 +108,10 @@ namespace Uninstaller
             base.WndProc(ref m);
             switch (m.Msg)
             {
-                case MSG_FOR_SET_PROCESS_HANLE:
+                case MSG_FOR_SET_PROCESS_HANDLE:
 
                     // The update process sends its own window handle here.
-                    productUpdateMsgHanle = m.WParam;
+                    productUpdateMsgHandle = m.WParam;
                     break;
                 case MSG_FOR_CHECK_UPGRADE_COMPLETE:
                     {
@@ -514,18 +514,18 @@ namespace Uninstaller
             this.fakeProcessTimer.Interval = 1000;
             // The fake progress handler is attached here but only started by
             // StartUninstallProcess.
-            this.fakeProcessTimer.Tick += new EventHandler(fackeProcessTimer_Tick);
+            this.fakeProcessTimer.Tick += new EventHandler(fakeProcessTimer_Tick);
 
             this.InitQuestionPage();
         }
         private void InitPhotoView()
         {
             // The thumbnail size is 180 x 160 at 96 DPI, scaled for the current DPI.
-            int s34 = PublicUtils.CommonFunction.Scale(180);
-            int s16 = PublicUtils.CommonFunction.Scale(160);
+            int thumbWidth = PublicUtils.CommonFunction.Scale(180);
+            int thumbHeight = PublicUtils.CommonFunction.Scale(160);
 
-            this.listView.ImageSize = new Size(s34, s16);
-            this.listView2.ImageSize = new Size(s34, s16);
+            this.listView.ImageSize = new Size(thumbWidth, thumbHeight);
+            this.listView2.ImageSize = new Size(thumbWidth, thumbHeight);
         }
         private void InitRecommendPage()
         {
@@ -578,7 +578,7 @@ namespace Uninstaller
             this.lblRemainTime.Top = this.lblThankFeedback.Bounds.Bottom + PublicUtils.CommonFunction.Scale(8);
             this.ProgressBar.Top = this.lblRemainTime.Bounds.Bottom + PublicUtils.CommonFunction.Scale(16);
 
-            this.SetUnistallUIVCenter();
+            this.SetUninstallUIVCenter();
 
             // Without a remote config the recommendation list and "more" links are hidden. Closing
             // is then disabled until UninstallFinished enables it.
@@ -649,24 +649,24 @@ namespace Uninstaller
 
             this.editMail.Hide();
 
-            SetUnistallUIVCenter();
+            SetUninstallUIVCenter();
         }
 
-        private void SetUnistallUIVCenter()
+        private void SetUninstallUIVCenter()
         {
             // Layout is centred on whichever panel is currently visible.
-            var wp = this.PnlUninstalled.Visible ? this.PnlUninstalled : this.PnlUninstalling;
+            var panel = this.PnlUninstalled.Visible ? this.PnlUninstalled : this.PnlUninstalling;
 
-            GControl tag = null;
-            int minTop = wp.Bottom;
+            GControl baseCtrl = null;
+            int minTop = panel.Bottom;
             int maxBottom = 0;
 
-            foreach (GControl ctrl in wp.GControls)
+            foreach (GControl ctrl in panel.GControls)
             {
                 if (ctrl is GPanel) continue;
                 // The panel must contain a control tagged "base". The whole group is shifted so
                 // that control sits at the centred top.
-                if (ctrl.Tag != null && (string)ctrl.Tag == "base") tag = ctrl;
+                if (ctrl.Tag != null && (string)ctrl.Tag == "base") baseCtrl = ctrl;
 
                 minTop = Math.Min(minTop, ctrl.Top);
                 maxBottom = Math.Max(maxBottom, ctrl.Bottom);
@@ -676,30 +676,30 @@ namespace Uninstaller
 
             // Example: client height 480 and a content span of 200 give top 140. A base control at
             // 151 moves every control up by 11.
-            var top = Convert.ToInt32((this.ClientSize.Height - scope) / 2);
-            var dl = tag.Top - top;
+            var top = (this.ClientSize.Height - scope) / 2;
+            var offset = baseCtrl.Top - top;
 
-            foreach (GControl ctrl in wp.GControls)
+            foreach (GControl ctrl in panel.GControls)
             {
-                ctrl.Top -= dl;
+                ctrl.Top -= offset;
             }
         }
 
 
         private void SetQuestionHintVCenter()
         {
-            var hit = 0;
+            var height = 0;
             var top = 0;
 
-            if (this.lblHint.Visible) hit += this.lblHint.Height;
+            if (this.lblHint.Visible) height += this.lblHint.Height;
 
 
-            if (this.btnHint.Visible) hit += this.btnHint.Height + PublicUtils.CommonFunction.Scale(16);
+            if (this.btnHint.Visible) height += this.btnHint.Height + PublicUtils.CommonFunction.Scale(16);
 
 
             // The hint area starts at 64 and is 168 tall, both scaled. Example: content height 100
             // gives top 64 + (168 - 100) / 2 = 98.
-            top = PublicUtils.CommonFunction.Scale(64) + (PublicUtils.CommonFunction.Scale(168) - hit) / 2;
+            top = PublicUtils.CommonFunction.Scale(64) + (PublicUtils.CommonFunction.Scale(168) - height) / 2;
 
             if (this.lblHint.Visible)
             {
@@ -730,7 +730,7 @@ namespace Uninstaller
 
             this.WizardControl.ActivePage = wPageUpgrade;
 
-            lblMessage.Top = this.ImageShow.Bounds.Bottom + PublicUtils.CommonFunction.Scale(24); ;
+            lblMessage.Top = this.ImageShow.Bounds.Bottom + PublicUtils.CommonFunction.Scale(24);
 
             lblProgress.Top = this.lblMessage.Bounds.Bottom + PublicUtils.CommonFunction.Scale(8);
 
@@ -866,34 +866,34 @@ namespace Uninstaller
             button.AutoSize = false;
 
             button.WordWrap = true;
-            Size s1 = TextRenderer.MeasureText("testtextWWHHII", button.Font);
+            Size lineSize = TextRenderer.MeasureText("testtextWWHHII", button.Font);
 
 
             // Height is the wrapped line count times one line's height. Example: 3 lines at 18 px
             // give 54 px.
-            button.Height = box.LineCount * s1.Height;
+            button.Height = box.LineCount * lineSize.Height;
 
         }
 
         private GRadioButton CreateQuestionItem(GControl baseControl, QuestionItem item)
         {
-            int s14;
+            int space;
             if (baseControl == lblAskUninstall)
             {
                 // The first answer sits 31 below the heading and the later ones 18 below the
                 // previous answer, both scaled. SortQuestionItems uses the same spacing.
-                s14 = PublicUtils.CommonFunction.Scale(31);
+                space = PublicUtils.CommonFunction.Scale(31);
             }
             else
             {
-                s14 = PublicUtils.CommonFunction.Scale(18);
+                space = PublicUtils.CommonFunction.Scale(18);
             }
 
             GRadioButton gRadioButton = new GRadioButton();
             gRadioButton.Parent = this.wPageQuestion;
             gRadioButton.ContentLayout = ContentAlignment.TopLeft;
             gRadioButton.SkinName = "RadioButton";
-            gRadioButton.Location = new System.Drawing.Point(lblAskUninstall.Left + PublicUtils.CommonFunction.Scale(4), baseControl.Bottom + s14);
+            gRadioButton.Location = new System.Drawing.Point(lblAskUninstall.Left + PublicUtils.CommonFunction.Scale(4), baseControl.Bottom + space);
             try
             {
                 gRadioButton.Font = new Font(PublicUtils.CommonFunction.GetFontName(PublicUtils.AppConsts.Language3), 11f, FontStyle.Regular);
@@ -912,7 +912,7 @@ namespace Uninstaller
             if (gRadioButton.Checked)
             {
                 this.chkCoupon = gRadioButton;
-            };
+            }
 
             this.SetRadioButtonAutoHeight(gRadioButton);
 
@@ -970,19 +970,19 @@ namespace Uninstaller
             try
             {
                 this.listView2.Items.Clear();
-                foreach (var tuItem in this.serverConfig.AppKindList)
+                foreach (var kindItem in this.serverConfig.AppKindList)
                 {
                     // The "all" button collects every kind. A specific kind stops at its first
                     // matching entry.
-                    if (tuItem.Name == item.Name || item.Name == "0")
+                    if (kindItem.Name == item.Name || item.Name == "0")
                     {
-                        foreach (var product in tuItem.AppList)
+                        foreach (var product in kindItem.AppList)
                         {
                             if (string.IsNullOrEmpty(product.Description)) continue;
-                            var clickHotAPPview = new AppPhotoItem(product, this.serverConfig, PublicUtils.AppConsts.GetProductKind(this.clickUrlSource));
-                            this.listView2.Items.Add(clickHotAPPview);
+                            var photoItem = new AppPhotoItem(product, this.serverConfig, PublicUtils.AppConsts.GetProductKind(this.clickUrlSource));
+                            this.listView2.Items.Add(photoItem);
                         }
-                        if (tuItem.Name == item.Name)
+                        if (kindItem.Name == item.Name)
                         {
                             break;
                         }
@@ -1007,7 +1007,7 @@ namespace Uninstaller
                         if (string.IsNullOrEmpty(product.Description)) continue;
                         // Counting uses the same description filter as ClickTypeButton, so the
                         // count equals the number of items that would be shown.
-                        var clickHotAPPview = new AppPhotoItem(product, this.serverConfig, PublicUtils.AppConsts.GetProductKind(this.clickUrlSource));
+                        var photoItem = new AppPhotoItem(product, this.serverConfig, PublicUtils.AppConsts.GetProductKind(this.clickUrlSource));
                         result++;
                     }
                     if (item.Name == kind.Name)
@@ -1032,9 +1032,9 @@ namespace Uninstaller
             // All answers are re-laid out on every click, starting again below the heading.
             for (int i = 0; i < questionItemList.Count; i++)
             {
-                int s14 = (baseControl == lblAskUninstall) ? PublicUtils.CommonFunction.Scale(31) : PublicUtils.CommonFunction.Scale(18);
+                int space = (baseControl == lblAskUninstall) ? PublicUtils.CommonFunction.Scale(31) : PublicUtils.CommonFunction.Scale(18);
 
-                this.questionItemList[i].Location = new System.Drawing.Point(lblAskUninstall.Left + PublicUtils.CommonFunction.Scale(4), baseControl.Bottom + s14);
+                this.questionItemList[i].Location = new System.Drawing.Point(lblAskUninstall.Left + PublicUtils.CommonFunction.Scale(4), baseControl.Bottom + space);
                 item = (QuestionItem)questionItemList[i].Tag;
                 baseControl = questionItemList[i];
 
@@ -1101,7 +1101,7 @@ namespace Uninstaller
             img.Location = bar.Location;
             img.BringToFront();
             // Example: a bar 256 wide at value 50 gives an image width of 128 + 3 = 131.
-            img.Width = Convert.ToInt32(bar.Width * value / 100) + 3;
+            img.Width = bar.Width * value / 100 + 3;
 
         }
 
@@ -1114,7 +1114,7 @@ namespace Uninstaller
 
             // The banner is reloaded only when its URL differs from the one cached in
             // ImageHint.Tag.
-            if (string.IsNullOrEmpty((string)ImageHint.Tag) || !((object)ImageHint.Tag).ToString().Equals(currentQuestionItem.BannerUrl))
+            if (string.IsNullOrEmpty((string)ImageHint.Tag) || !ImageHint.Tag.ToString().Equals(currentQuestionItem.BannerUrl))
             {
                 // Values not starting with HTTP are skin names, and an empty value falls back to
                 // the default picture.
@@ -1216,7 +1216,7 @@ namespace Uninstaller
             }
         }
 
-        private void fackeProcessTimer_Tick(object sender, EventArgs e)
+        private void fakeProcessTimer_Tick(object sender, EventArgs e)
         {
             // The uninstall is complete once it has finished and the bar is full. The timer stops
             // there, and UninstallCompleted is reported only that one time.
@@ -1266,7 +1266,7 @@ namespace Uninstaller
                     }
                     else
                     {
-                        this.SetUnistallUIVCenter();
+                        this.SetUninstallUIVCenter();
                     }
                 }
             }
@@ -1317,13 +1317,13 @@ namespace Uninstaller
             var retainActionName = currentQuestionItem.ButtonType;
 
             // isoption is "1" only for the upgrade answer.
-            var isclickCoupon = currentQuestionItem.ButtonType == "upgrade" ? "1" : "0";
+            var isOption = currentQuestionItem.ButtonType == "upgrade" ? "1" : "0";
 
             var jsonData = new JObject();
             jsonData["MsgCode"] = currentQuestionItem.Value.ToString();
             // Typed text is reported only while the reason box is visible.
             jsonData["MsgDetail"] = string.IsNullOrEmpty(this.currentQuestionText) || !this.textBoxReason.Visible ? "" : this.currentQuestionText;
-            jsonData["isoption"] = isclickCoupon;
+            jsonData["isoption"] = isOption;
             jsonData["source"] = upgradePath;
             jsonData["RetainActionName"] = retainActionName;
             var text = jsonData.ToString().Replace("\r\n", "");
@@ -1337,12 +1337,12 @@ namespace Uninstaller
 
             var retainActionName = currentQuestionItem.ButtonType;
 
-            var isClickCoupon = currentQuestionItem.ButtonType == "upgrade" ? "1" : "0";
+            var isOption = currentQuestionItem.ButtonType == "upgrade" ? "1" : "0";
 
             var jsonData = new JObject();
             jsonData["MsgCode"] = currentQuestionItem.Value.ToString();
             jsonData["MsgDetail"] = string.IsNullOrEmpty(this.currentQuestionText) || !this.textBoxReason.Visible ? "" : this.currentQuestionText;
-            jsonData["isoption"] = isClickCoupon;
+            jsonData["isoption"] = isOption;
             jsonData["source"] = upgradePath;
             jsonData["RetainActionName"] = retainActionName;
             var text = jsonData.ToString().Replace("\r\n", "");

@@ -51,14 +51,14 @@ namespace iOSDeviceManager.Connect
             {
                 if(!string.IsNullOrEmpty(regioninfo))
                 {
-                    int nregioninfo = regioninfo.LastIndexOf("/");
+                    int slashIndex = regioninfo.LastIndexOf("/");
 
-                    if (nregioninfo >= 0)
+                    if (slashIndex >= 0)
                     {
-                        string strregycode = regioninfo.Substring(0, nregioninfo);
+                        string regionCode = regioninfo.Substring(0, slashIndex);
 
                         string region;
-                        if (SaleAddressDic.TryGetValue(strregycode, out region))
+                        if (SaleAddressDic.TryGetValue(regionCode, out region))
                         {
                             saleRegion = region;
                         }
@@ -136,7 +136,7 @@ namespace iOSDeviceManager.Connect
                 string prodate = serialnumber.Substring(3, 2);             
 
                 productFactory = GetProductFactory(plantId);
-                productDate = CaclProductDate(prodate);
+                productDate = CalcProductDate(prodate);
                 nweek= GetWeeksCount(prodate);
             }
             else if (!string.IsNullOrEmpty(mainboardSerialNumber)&&!string.IsNullOrEmpty(producttype))
@@ -145,7 +145,7 @@ namespace iOSDeviceManager.Connect
 
                  // The device serial passed here has already failed the 12-character check. When
                  // it is empty, the board serial supplies the date.
-                 PraseManiBoardSerialNumber(serialnumber, mainboardSerialNumber, producttype, out productDate, out nweek);
+                 ParseMainBoardSerialNumber(serialnumber, mainboardSerialNumber, producttype, out productDate, out nweek);
             }
         }
         
@@ -169,7 +169,7 @@ namespace iOSDeviceManager.Connect
                     string lineno = sernumber.Substring(sernumber.Length - 4, 3);
                     string cno = sernumber.Substring(sernumber.Length - 1, 1);                    
                        
-                    productDate =CaclProductDate(prodate);
+                    productDate =CalcProductDate(prodate);
                     productFactory = GetProductFactory(plantId);
                     
                 }
@@ -225,7 +225,7 @@ namespace iOSDeviceManager.Connect
         /// Turns a two-character date code (year letter, then week character) into the Sunday of
         /// that week. Any exception, such as a year of 0, is logged and returns DateTime.MinValue.
         /// </summary>
-        private static DateTime CaclProductDate(string prodate)
+        private static DateTime CalcProductDate(string prodate)
         {
             try
             {
@@ -234,12 +234,12 @@ namespace iOSDeviceManager.Connect
                     int year = GetYear(prodate.Substring(0, 1).ToUpper());
                     int nweeks = GetWeeksCount(prodate);
 
-                    return CaclDateByWeeks(year, nweeks);
+                    return CalcDateByWeeks(year, nweeks);
                 }
             }
             catch (Exception ex)
             {
-                Loger.WriteLine("CaclProductDate failed:" + prodate, ex);
+                Loger.WriteLine("CalcProductDate failed:" + prodate, ex);
             }
 
             return DateTime.MinValue;
@@ -541,7 +541,7 @@ namespace iOSDeviceManager.Connect
             return nweeks;
         }
 
-        private static DateTime CaclDateByWeeks(int year,int nweeks)
+        private static DateTime CalcDateByWeeks(int year,int nweeks)
         {
             // Backs up to the Sunday on or before 1 January, because DayOfWeek counts Sunday as 0.
             // For 2019, 1 January is a Tuesday (2), so the start is 30 Dec 2018.
@@ -753,7 +753,7 @@ namespace iOSDeviceManager.Connect
         /// 12-character serial. For a 12-character serial whose year character is not in the table,
         /// it returns that character's code instead.
         /// </summary>
-        static int PraseManiBoardSerialNumber(string SerialNumber, string MLBSerialNumber, string ProductType, out DateTime productDate, out int Week)
+        static int ParseMainBoardSerialNumber(string SerialNumber, string MLBSerialNumber, string ProductType, out DateTime productDate, out int Week)
         {
             int len, year = 0, nweek = 0, day = 0;
             uint tabIndex;
@@ -771,7 +771,7 @@ namespace iOSDeviceManager.Connect
 
             if (string.IsNullOrEmpty(SerialNumber))
             {
-                len = CaclSeriNumberDate(MLBSerialNumber, ProductType, out productDate, out Week);
+                len = CalcSeriNumberDate(MLBSerialNumber, ProductType, out productDate, out Week);
             }
             else
             {
@@ -787,11 +787,11 @@ namespace iOSDeviceManager.Connect
                         // gives week 14 of 2013.
                         if (year >= 6)
 	                    {
-		                    productDate= CaclDateByWeeks(year+2000, nweek);
+		                    productDate= CalcDateByWeeks(year+2000, nweek);
 	                    }
                         else
                         {
-                           productDate= CaclDateByWeeks(year + 2010, nweek);
+                           productDate= CalcDateByWeeks(year + 2010, nweek);
                         }
                         Week = nweek;
                         return 1;
@@ -805,13 +805,13 @@ namespace iOSDeviceManager.Connect
                         tabIndex = 0; iCode = 0;
 
                         // tabIndex and iCode advance together, so both end as the index of c1 in
-                        // snTable. The bound of 20 depends on snTable having exactly 20 entries.
+                        // snTable.
                         while (snTable[tabIndex].code != c1)
                         {
                             tabIndex++;
                             iCode++;
 
-                            if (tabIndex >= 20) //年份字符不在表中视为异常
+                            if (tabIndex >= snTable.Length) //年份字符不在表中视为异常
                             {
                                 return c2;
                             }
@@ -819,17 +819,17 @@ namespace iOSDeviceManager.Connect
                
                         i = 0;
 
-                        // i ends as the position of c2 in snCode, which holds 27 characters.
+                        // i ends as the position of c2 in snCode.
                         while (snCode[i] != c2)
                         {
-                            if ((++i) >= 27)
+                            if ((++i) >= snCode.Length)
                             {
                                 while (snTable[tabIndex].code != c1)
                                 {
                                     tabIndex++;
                                     iCode++;
 
-                                    if (tabIndex >= 20) //年份字符不在表中视为异常
+                                    if (tabIndex >= snTable.Length) //年份字符不在表中视为异常
                                     {
                                         return c2;
                                     }
@@ -840,7 +840,7 @@ namespace iOSDeviceManager.Connect
                         yearStr = snTable[iCode].year;
                         half = snTable[iCode].half;
 
-                        int mda = 0;
+                        int productYear = 0;
 
                         // A half value of 1 puts the week in the second half. The week is the
                         // position plus 27, so "C" (position 9) gives 37 there and 10 in the first
@@ -849,30 +849,30 @@ namespace iOSDeviceManager.Connect
                         if (half > 0)
                         {
                             
-                            int.TryParse(yearStr,out mda);
+                            int.TryParse(yearStr,out productYear);
 
                             //设备机型与序列号周年不符
                             if (ProductType.Contains("iPhone"))
                             {
                                 // Moves a year before 2015 ten years later on a model at or above
                                 // the threshold. For example, "D" (2010) becomes 2020.
-                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && productYear < 2015)
                                 {
-                                    mda += 10;
+                                    productYear += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPad"))
                             {
-                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && productYear < 2015)
                                 {
-                                    mda += 10;
+                                    productYear += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPod"))
                             {
-                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && productYear < 2015)
                                 {
-                                    mda += 10;
+                                    productYear += 10;
                                 }
                             }
                             // snCode.Length is 27, which is the offset from a first-half week to
@@ -881,33 +881,33 @@ namespace iOSDeviceManager.Connect
                         }
                         else
                         {
-                            int.TryParse(yearStr, out mda);
+                            int.TryParse(yearStr, out productYear);
                             //设备机型与序列号周年不符
                             if (ProductType.Contains("iPhone"))
                             {
-                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && productYear < 2015)
                                 {
-                                    mda += 10;
+                                    productYear += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPad"))
                             {
-                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && productYear < 2015)
                                 {
-                                    mda += 10;
+                                    productYear += 10;
                                 }
                             }
                             else if (ProductType.Contains("iPod"))
                             {
-                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && productYear < 2015)
                                 {
-                                    mda += 10;
+                                    productYear += 10;
                                 }
                             }
                             nWeeks = (i + 1);
                         }                      
 
-                    productDate=CaclDateByWeeks(mda, nWeeks); 
+                    productDate=CalcDateByWeeks(productYear, nWeeks); 
 
                     Week = nWeeks;
                     return 1;
@@ -940,32 +940,32 @@ namespace iOSDeviceManager.Connect
                             // The year digit counts from 2010 and is moved to count from 2020
                             // under the same check used for 12-character serials. Example: digit 3
                             // gives 2013, or 2023 once moved.
-                            mda = year + 2010;
+                            productYear = year + 2010;
 
                             //设备机型与序列号周年不符
                             if (ProductType.Contains("iPhone"))
                             {
-                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "10,0", "iPhone") > 0 && productYear < 2015)
                                 {
-                                    mda = year + 2020;
+                                    productYear = year + 2020;
                                 }
                             }
                             else if (ProductType.Contains("iPad"))
                             {
-                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "7,0", "iPad") > 0 && productYear < 2015)
                                 {
-                                    mda = year + 2020;
+                                    productYear = year + 2020;
                                 }
                             }
                             else if (ProductType.Contains("iPod"))
                             {
-                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && mda < 2015)
+                                if (CompareProductType(ProductType, "9,1", "iPod") > 0 && productYear < 2015)
                                 {
-                                    mda = year + 2020;
+                                    productYear = year + 2020;
                                 }
                             }
 
-                            productDate=CaclDateByWeeks(mda, nweek);
+                            productDate=CalcDateByWeeks(productYear, nweek);
                             
                             Week = nweek;
 
@@ -985,7 +985,7 @@ namespace iOSDeviceManager.Connect
         /// as the 10-character branch above, gives the week through wnum and returns the board
         /// serial's length, or 0 when it is empty. A non-digit year or week parses as 0.
         /// </summary>
-        static int CaclSeriNumberDate(string seriNumber, string ProductType, out DateTime productDate, out int wnum)
+        static int CalcSeriNumberDate(string seriNumber, string ProductType, out DateTime productDate, out int wnum)
         {
             int len = 0;
             wnum = 0;
@@ -1040,7 +1040,7 @@ namespace iOSDeviceManager.Connect
                     }
                 }
 
-                productDate=CaclDateByWeeks(nYear, week);
+                productDate=CalcDateByWeeks(nYear, week);
                
                 wnum = week;              
             }
@@ -1048,7 +1048,7 @@ namespace iOSDeviceManager.Connect
             return len;
         }
 
-        private static int CaclMBSNDate(int Value, int weekIndex, out int year, out int month, out int week, out int day)
+        private static int CalcMBSNDate(int Value, int weekIndex, out int year, out int month, out int week, out int day)
         {
             year = 0; month = 0; week = 0; day = 0;
 

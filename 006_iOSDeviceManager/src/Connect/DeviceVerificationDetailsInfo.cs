@@ -41,7 +41,7 @@ namespace iOSDeviceManager.Connect
         private string vibratorNumber;
         private string coverBoardNumber;
         private string mainboardSN;
-        private DateTime mainboradProDate;
+        private DateTime mainboardProDate;
         private string devicetype;
         private string wifiVendor;
         private long totaldisk;
@@ -65,7 +65,7 @@ namespace iOSDeviceManager.Connect
         private DateTime touchIDProDate;
         private string cpuProcessor;
         private string cpuFrequency;
-        private int cpuProceeorCore;
+        private int cpuProcessorCore;
         private int nForcereboot;
         private bool verifySerialNumber;
         private bool verifyUUID;
@@ -118,14 +118,14 @@ namespace iOSDeviceManager.Connect
 
                         service.GetMobileGestaltInfo();
 
-                        // Fields must be copied from the service before CaclHardProductDate, which
+                        // Fields must be copied from the service before CalcHardProductDate, which
                         // reads the serial numbers set here.
                         SetDeviceDetailsInfo(service);
 
-                        CaclHardProductDate();
+                        CalcHardProductDate();
 
                         ProductTypeModelConverter.CPUInfoFromProductType(device.ProductType
-                            , out cpuProcessor, out cpuProceeorCore, out cpuFrequency);
+                            , out cpuProcessor, out cpuProcessorCore, out cpuFrequency);
 
                         // Set last, so an exception in any earlier step leaves the load retryable.
                         bLoad = true;
@@ -138,9 +138,6 @@ namespace iOSDeviceManager.Connect
                 // exception.
                 ComHelper.Loger.WriteLine("LoadDiagnosticsInfo failed: ", ex);
             }
-            finally
-            {
-            }
         }
 
         /// <summary>
@@ -148,7 +145,7 @@ namespace iOSDeviceManager.Connect
         /// serial, so a missing part keeps its date at DateTime.MinValue or, for the battery, the
         /// date the service reported.
         /// </summary>
-        private void CaclHardProductDate()
+        private void CalcHardProductDate()
         {
             // This local hides the nweek field, so only the mainboard lookup below writes the week
             // into the field.
@@ -201,7 +198,7 @@ namespace iOSDeviceManager.Connect
                 // prefers over the device value.
                 DeviceInfoData.GetProductDate(string.Empty, mainboardSN,
                     device.ProductType, out productDate, out this.nweek, out profactory);
-                mainboradProDate = productDate;
+                mainboardProDate = productDate;
             }
         }
 
@@ -619,7 +616,7 @@ namespace iOSDeviceManager.Connect
 
         public DateTime MainboardProductDate
         {
-            get { return mainboradProDate; }
+            get { return mainboardProDate; }
         }
 
         public DateTime RearCameraProductDate
@@ -665,7 +662,7 @@ namespace iOSDeviceManager.Connect
         {
             get 
             {
-                return this.cpuProceeorCore;
+                return this.cpuProcessorCore;
             }
         }
 

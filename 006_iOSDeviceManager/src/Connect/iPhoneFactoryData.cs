@@ -38,7 +38,7 @@ namespace iOSDeviceManager.Connect
         private DateTime screenProDate;
 
         private DateTime touchIDProDate;
-        private DateTime mainboradProDate;
+        private DateTime mainboardProDate;
         private DateTime productDate;
         private string bluetoothAddress;
         private string cellularAddress;
@@ -75,21 +75,21 @@ namespace iOSDeviceManager.Connect
             this.deviceModel = this.device.devicetype;
 
             // An enclosure colour name, when present, replaces the numeric value.
-            String dcTmp = this.device.DeviceEnclosureColor.ToString();
+            String rearColor = this.device.DeviceEnclosureColor.ToString();
             if (!string.IsNullOrEmpty(this.device.EnclosureColorStrName))
             {
-                dcTmp = this.device.EnclosureColorStrName;
+                rearColor = this.device.EnclosureColorStrName;
             }
 
-            String dcTmp2 = this.device.DeviceColor.ToString();
+            String frontColor = this.device.DeviceColor.ToString();
             if (!string.IsNullOrEmpty(this.device.DeviceColorStrName))
             {
-                dcTmp2 = this.device.DeviceColorStrName;
+                frontColor = this.device.DeviceColorStrName;
             }
 
             // The front colour comes from DeviceColor and the rear from the enclosure colour, for
             // example "Front 1, Rear 2".
-            this.deviceColor = string.Format("Front {0}, Rear {1}", dcTmp2, dcTmp);
+            this.deviceColor = string.Format("Front {0}, Rear {1}", frontColor, rearColor);
 
             this.diskCapacity = this.device.TotalDisk;
 
@@ -110,7 +110,7 @@ namespace iOSDeviceManager.Connect
 
             // Runs after either branch, so the dates are worked out from whichever serial numbers
             // ended up in the fields.
-            this.CaclHardProductDate();
+            this.CalcHardProductDate();
         }
 
         private String GetStrData(byte[] bydata, byte[] bysign, Int32 size, Boolean isMacAddress = false)
@@ -130,22 +130,22 @@ namespace iOSDeviceManager.Connect
                     {
                         if (size > 0)
                         {
-                            byte[] tmpBySns = new byte[size];
-                            Array.Copy(bydata, idx + bysign.Length, tmpBySns, 0, size);
-                            if (tmpBySns != null)
+                            byte[] valueBytes = new byte[size];
+                            Array.Copy(bydata, idx + bysign.Length, valueBytes, 0, size);
+                            if (valueBytes != null)
                             {
                                 if (isMacAddress)
                                 {
                                     // Only the first six bytes are used, each as two upper-case
                                     // hex digits joined by colons. For example, bytes 0x00 0x1A
                                     // 0x2B 0x3C 0x4D 0x5E give "00:1A:2B:3C:4D:5E".
-                                    strRet = String.Format("{0}:{1}:{2}:{3}:{4}:{5}", tmpBySns[0].ToString("X2"), tmpBySns[1].ToString("X2"), tmpBySns[2].ToString("X2"), tmpBySns[3].ToString("X2"), tmpBySns[4].ToString("X2"), tmpBySns[5].ToString("X2"));
+                                    strRet = String.Format("{0}:{1}:{2}:{3}:{4}:{5}", valueBytes[0].ToString("X2"), valueBytes[1].ToString("X2"), valueBytes[2].ToString("X2"), valueBytes[3].ToString("X2"), valueBytes[4].ToString("X2"), valueBytes[5].ToString("X2"));
                                 }
                                 else
                                 {
                                     // Bytes are decoded as UTF-8 unchanged, so padding NULs stay
                                     // inside the returned string.
-                                    strRet = System.Text.Encoding.UTF8.GetString(tmpBySns);
+                                    strRet = System.Text.Encoding.UTF8.GetString(valueBytes);
                                 }
                             }
                         }
@@ -153,24 +153,24 @@ namespace iOSDeviceManager.Connect
                         {
                             // With size 0 the value has no fixed length: it runs from just after
                             // the sign up to the next four consecutive zero bytes.
-                            byte[] SIGN = { 0, 0, 0, 0 };
+                            byte[] endSign = { 0, 0, 0, 0 };
                             // The search starts at the sign's own index, so the end marker is
                             // looked for from the sign onward.
-                            int idx2 = DataType.BitUtils.FindIndex(bydata, SIGN, idx);
+                            int endIdx = DataType.BitUtils.FindIndex(bydata, endSign, idx);
                             // Example: sign at 100 with length 4 and the zero run at 116 gives 116
                             // - 100 - 4 = 12 bytes.
-                            int size2 = idx2 - idx - bysign.Length;
-                            byte[] tmpBySns = new byte[size2];
-                            Array.Copy(bydata, idx + bysign.Length, tmpBySns, 0, size2);
-                            if (tmpBySns != null)
+                            int valueSize = endIdx - idx - bysign.Length;
+                            byte[] valueBytes = new byte[valueSize];
+                            Array.Copy(bydata, idx + bysign.Length, valueBytes, 0, valueSize);
+                            if (valueBytes != null)
                             {
                                 if (isMacAddress)
                                 {
-                                    strRet = String.Format("{0}:{1}:{2}:{3}:{4}:{5}", tmpBySns[0].ToString("X2"), tmpBySns[1].ToString("X2"), tmpBySns[2].ToString("X2"), tmpBySns[3].ToString("X2"), tmpBySns[4].ToString("X2"), tmpBySns[5].ToString("X2"));
+                                    strRet = String.Format("{0}:{1}:{2}:{3}:{4}:{5}", valueBytes[0].ToString("X2"), valueBytes[1].ToString("X2"), valueBytes[2].ToString("X2"), valueBytes[3].ToString("X2"), valueBytes[4].ToString("X2"), valueBytes[5].ToString("X2"));
                                 }
                                 else
                                 {
-                                    strRet = System.Text.Encoding.UTF8.GetString(tmpBySns);
+                                    strRet = System.Text.Encoding.UTF8.GetString(valueBytes);
                                 }
                             }
                         }
@@ -204,25 +204,25 @@ namespace iOSDeviceManager.Connect
                     Int32 idx = DataType.BitUtils.FindIndex(bydata, bysign, 0);
                     if (idx > 0)
                     {
-                        byte[] Addrbys = new byte[4];
-                        byte[] Lenbys = new byte[4];
+                        byte[] addressBytes = new byte[4];
+                        byte[] lengthBytes = new byte[4];
 
                         int startidx = idx + bysign.Length;
-                        Array.Copy(bydata, startidx, Lenbys, 0, 4);
-                        Array.Copy(bydata, startidx + 4, Addrbys, 0, 4);
+                        Array.Copy(bydata, startidx, lengthBytes, 0, 4);
+                        Array.Copy(bydata, startidx + 4, addressBytes, 0, 4);
 
                         // BitConverter reads in the machine's byte order, so this relies on the
                         // stored length and offset matching it.
-                        Int32 len = BitConverter.ToInt32(Lenbys, 0);
-                        UInt32 address = BitConverter.ToUInt32(Addrbys, 0);
+                        Int32 len = BitConverter.ToInt32(lengthBytes, 0);
+                        UInt32 address = BitConverter.ToUInt32(addressBytes, 0);
 
-                        byte[] tmpBySns = new byte[len];
+                        byte[] valueBytes = new byte[len];
 
                         // The offset counts from the start of the whole buffer, not from the sign.
                         // For example, length 17 and offset 0x200 copy bytes 512 to 528.
-                        Array.Copy(bydata, (int)address, tmpBySns, 0, len);
+                        Array.Copy(bydata, (int)address, valueBytes, 0, len);
 
-                        strRet = System.Text.Encoding.UTF8.GetString(tmpBySns);
+                        strRet = System.Text.Encoding.UTF8.GetString(valueBytes);
                     }
                 }
             }
@@ -241,31 +241,31 @@ namespace iOSDeviceManager.Connect
         /// Each part's date is filled only when its serial number is non-empty. Otherwise it stays
         /// DateTime's default value.
         /// </summary>
-        private void CaclHardProductDate()
+        private void CalcHardProductDate()
         {
             int weeks = 0;
-            String year = String.Empty;
+            String factory = String.Empty;
 
             if (!String.IsNullOrEmpty(this.batterySerialNumber))
             {
                 // Only the date is kept. The weeks and year outputs are overwritten by each call.
-                DeviceInfoData.GetProductDate(String.Empty, this.batterySerialNumber, this.device.ProductType, out this.batteryProductDate, out weeks, out year);
+                DeviceInfoData.GetProductDate(String.Empty, this.batterySerialNumber, this.device.ProductType, out this.batteryProductDate, out weeks, out factory);
             }
             if (!String.IsNullOrEmpty(this.rearCamera))
             {
-                DeviceInfoData.GetProductDate(String.Empty, this.rearCamera, this.device.ProductType, out this.rearCameraProDate, out weeks, out year);
+                DeviceInfoData.GetProductDate(String.Empty, this.rearCamera, this.device.ProductType, out this.rearCameraProDate, out weeks, out factory);
             }
             if (!String.IsNullOrEmpty(this.frontCamera))
             {
-                DeviceInfoData.GetProductDate(String.Empty, this.frontCamera, this.device.ProductType, out this.frontCameraProDate, out weeks, out year);
+                DeviceInfoData.GetProductDate(String.Empty, this.frontCamera, this.device.ProductType, out this.frontCameraProDate, out weeks, out factory);
             }
             if (!String.IsNullOrEmpty(this.screenSerialNumber))
             {
-                DeviceInfoData.GetProductDate(String.Empty, this.screenSerialNumber, this.device.ProductType, out this.screenProDate, out weeks, out year);
+                DeviceInfoData.GetProductDate(String.Empty, this.screenSerialNumber, this.device.ProductType, out this.screenProDate, out weeks, out factory);
             }
             if (!String.IsNullOrEmpty(this.touchIDSerialNumber))
             {
-                DeviceInfoData.GetProductDate(String.Empty, this.touchIDSerialNumber, this.device.ProductType, out this.touchIDProDate, out weeks, out year);
+                DeviceInfoData.GetProductDate(String.Empty, this.touchIDSerialNumber, this.device.ProductType, out this.touchIDProDate, out weeks, out factory);
                 // A Touch ID date whose year is later than the rear camera's is replaced by the
                 // rear camera date, when there is a rear camera serial to date.
                 if (!String.IsNullOrEmpty(this.rearCamera) && this.touchIDProDate.Year > this.rearCameraProDate.Year)
@@ -275,7 +275,7 @@ namespace iOSDeviceManager.Connect
             }
             if (!String.IsNullOrEmpty(this.mainboardSerialNumber))
             {
-                DeviceInfoData.GetProductDate(String.Empty, this.mainboardSerialNumber, this.device.ProductType, out this.mainboradProDate, out weeks, out year);
+                DeviceInfoData.GetProductDate(String.Empty, this.mainboardSerialNumber, this.device.ProductType, out this.mainboardProDate, out weeks, out factory);
             }
         }
 
@@ -577,7 +577,7 @@ namespace iOSDeviceManager.Connect
         /// </summary>
         public DateTime MainboardProductDate
         {
-            get { return this.mainboradProDate; }
+            get { return this.mainboardProDate; }
         }
 
         /// <summary>
@@ -592,7 +592,7 @@ namespace iOSDeviceManager.Connect
                 if(!string.IsNullOrEmpty(this.serialNumber) && this.serialNumber.Length == 12)
                     return this.device.productDate;
                 else
-                    return mainboradProDate;
+                    return mainboardProDate;
             }            
         }
 

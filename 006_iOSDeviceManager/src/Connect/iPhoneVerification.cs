@@ -131,13 +131,13 @@ namespace iOSDeviceManager.Connect
 
         #region Calc computer score
 
-        private void DoCaclScore()
+        private void DoCalcScore()
         {
             // Stars below 1.0 mean not yet computed; since the score floor of 50 gives 2.5 stars,
             // the calculation runs at most once.
             if ((dstar - 1.0) < 0.0)
             {
-                testingScore = CaclTestingScore();
+                testingScore = CalcTestingScore();
                 dstar = GetTestingStar(testingScore);
             }
         }
@@ -180,7 +180,7 @@ namespace iOSDeviceManager.Connect
         /// Starts at 100 and subtracts a fixed penalty per mismatch, then clamps at 50, so many
         /// mismatches all end at 50.
         /// </summary>
-        private int CaclTestingScore()
+        private int CalcTestingScore()
         {
             int result = 100;
 
@@ -438,7 +438,7 @@ namespace iOSDeviceManager.Connect
             {
                 if ((dstar - 1.0) < 0.0)
                 {
-                    DoCaclScore();
+                    DoCalcScore();
                 }
 
                 return dstar;
@@ -453,7 +453,7 @@ namespace iOSDeviceManager.Connect
                 // read unless the star getter has already run.
                 if (testingScore == 100)
                 {
-                    DoCaclScore();
+                    DoCalcScore();
                 }
 
                 return testingScore;

@@ -126,7 +126,7 @@ namespace iOSDeviceManager.Connect
 
         private Color deviceColor;
         private Color deviceEnclosureColor;
-        private string panleColorStr;
+        private string panelColorStr;
         private string enclosureColorStr;
 
         #region 接口
@@ -192,7 +192,7 @@ namespace iOSDeviceManager.Connect
             var batteryDic = LibMobileAPI.AMDeviceCopyDicValue(this.devicehandle, "com.apple.mobile.battery");
             var internationalDic = LibMobileAPI.AMDeviceCopyDicValue(this.devicehandle, "com.apple.international");
             this.ParseLocalLanguage(internationalDic);
-            var unityDic = LibMobileAPI.AMDeviceCopyDicValue(this.devicehandle, "com.apple.mobile.iTunes");
+            var iTunesDic = LibMobileAPI.AMDeviceCopyDicValue(this.devicehandle, "com.apple.mobile.iTunes");
 
             if (dictionary.ContainsKey("TimeIntervalSince1970"))
             {
@@ -342,11 +342,11 @@ namespace iOSDeviceManager.Connect
                     // otherwise DeviceColor and DeviceEnclosureColor stay Color.Empty.
                     if (!string.IsNullOrEmpty(DeviceEnclosureColorStr))
                     {
-                        this.deviceColor = this.ColorFromProp(deviceColorStr, out panleColorStr);
+                        this.deviceColor = this.ColorFromProp(deviceColorStr, out panelColorStr);
                         this.deviceEnclosureColor = this.ColorFromProp(DeviceEnclosureColorStr, out enclosureColorStr, true);
                         // A white panel with an "unknown" enclosure colour is named Silver, though
                         // the enclosure Color value stays Empty.
-                        if (string.Equals(panleColorStr, "White", StringComparison.CurrentCultureIgnoreCase) &&
+                        if (string.Equals(panelColorStr, "White", StringComparison.CurrentCultureIgnoreCase) &&
                             string.Equals("unknown", DeviceEnclosureColorStr, StringComparison.CurrentCultureIgnoreCase) &&
                             string.IsNullOrEmpty(enclosureColorStr))
                         {
@@ -514,7 +514,7 @@ namespace iOSDeviceManager.Connect
             try
             {
                 bool bNotTrust = false;
-                dtNow = DateTime.Now;
+                trustCheckStart = DateTime.Now;
                 while (!this.HasTrusted && !stopTrustState)
                 {
                     Thread.Sleep(1000);
@@ -549,19 +549,19 @@ namespace iOSDeviceManager.Connect
             catch(Exception ex) { Loger.WriteLine("CheckTrustState failed: " + ex.Message, LogerLevel.Debug); }
 
         }
-        DateTime dtNow;
+        DateTime trustCheckStart;
         private bool CheckTrustFile()
         {
             try
             {
-                // dtNow is set when CheckTrustState starts, so this is true on any later poll; the
-                // file looked for is the host pairing record under
+                // trustCheckStart is set when CheckTrustState starts, so this is true on any later
+                // poll; the file looked for is the host pairing record under
                 // CommonApplicationData\Apple\Lockdown, named after the UUID.
-                if(DateTime.Now > dtNow)
+                if(DateTime.Now > trustCheckStart)
                 {
-                    string CommonFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    CommonFolder = Path.Combine(CommonFolder, @"Apple\Lockdown");
-                    string filename = Path.Combine(CommonFolder, this.UUID + ".plist");
+                    string commonFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                    commonFolder = Path.Combine(commonFolder, @"Apple\Lockdown");
+                    string filename = Path.Combine(commonFolder, this.UUID + ".plist");
                     return File.Exists(filename);
                 }
             }
@@ -1515,7 +1515,7 @@ namespace iOSDeviceManager.Connect
             return bresult;
         }
 
-        private bool IsBackupEncry()
+        private bool IsBackupEncrypted()
         {
             bool bresult = false;
             object willEncrypt;
@@ -1527,7 +1527,7 @@ namespace iOSDeviceManager.Connect
             }
             catch (Exception ex)
             {
-                Loger.WriteLine("IsBackupEncry failed ;" + ex.Message, LogerLevel.Error);
+                Loger.WriteLine("IsBackupEncrypted failed ;" + ex.Message, LogerLevel.Error);
                 bresult = false;
             }
             return bresult;
@@ -1592,7 +1592,7 @@ namespace iOSDeviceManager.Connect
         {
             get
             {
-                return this.panleColorStr;
+                return this.panelColorStr;
             }
         }
         public Color DeviceEnclosureColor
@@ -1677,7 +1677,7 @@ namespace iOSDeviceManager.Connect
         /// </summary>
         public bool IsBackupEncrypt
         {
-            get { return IsBackupEncry(); }
+            get { return IsBackupEncrypted(); }
         }
 
         public string DeviceClass

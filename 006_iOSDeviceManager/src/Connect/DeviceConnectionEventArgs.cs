@@ -13,4 +13,23 @@ namespace iOSDeviceManager.Connect
     /// <param name="device"></param>
     /// <param name="trusted"></param>
     public delegate void DeviceTrustConnectEventHandler(AMDevice device, bool trusted);
+
+    public class DeviceConnectionEventArgs : System.EventArgs
+    {
+        public DeviceConnectionEventArgs(AMDevice device, DeviceConnectionAction action)
+        {
+            this.device = device;
+            this.connectionAction = action;
+        }
+        AMDevice device;
+        public AMDevice Device
+        {
+            get { return device; }
+        }
+        DeviceConnectionAction connectionAction;
+        public DeviceConnectionAction ConnectionAction
+        {
+            get { return connectionAction; }
+        }
+    }
 }

@@ -147,7 +147,7 @@ namespace iOSDeviceManager.Connect
                 // The callback delegate is passed to native code and kept in a field until
                 // StopListen.
                 notificationCallback = DeviceNotificationCallback;
-                isListen = LibMobileAPI.AMDStartListen(notificationCallback, IntPtr.Zero) == idevice_error_t.IDEVICE_E_SUCCESS ? true : false;
+                isListen = LibMobileAPI.AMDStartListen(notificationCallback, IntPtr.Zero) == idevice_error_t.IDEVICE_E_SUCCESS;
             }
             return isListen;
         }
@@ -159,7 +159,7 @@ namespace iOSDeviceManager.Connect
             lock (this)
             {
                 isListen = false;
-                bool isSuccess = LibMobileAPI.AMDStopListen() == idevice_error_t.IDEVICE_E_SUCCESS ? true : false;
+                bool isSuccess = LibMobileAPI.AMDStopListen() == idevice_error_t.IDEVICE_E_SUCCESS;
                 notificationCallback = null;
                 return isSuccess;
             }
@@ -293,7 +293,7 @@ namespace iOSDeviceManager.Connect
             {
                 // The key is lower-cased to match GetDeviceEvent. A udid that was never registered
                 // is ignored without error.
-                string key = udid.ToString().ToLower();
+                string key = udid.ToLower();
                 if (psn2DeviceEvent.ContainsKey(key))
                 {
                     DeviceEvent de = psn2DeviceEvent[key];
@@ -344,7 +344,7 @@ namespace iOSDeviceManager.Connect
         {
             lock (this.psn2DeviceEvent)
             {
-                string key = uniqueDeviceID.ToString().ToLower();
+                string key = uniqueDeviceID.ToLower();
 
                 if (psn2DeviceEvent.ContainsKey(key))
                     return this.psn2DeviceEvent[key];
@@ -368,7 +368,7 @@ namespace iOSDeviceManager.Connect
         {
             lock (this.psn2DeviceEvent)
             {
-                string key = uniqueDeviceId.ToString().ToLower();
+                string key = uniqueDeviceId.ToLower();
 
                 if (psn2DeviceEvent.ContainsKey(key))
                 {
@@ -391,24 +391,5 @@ namespace iOSDeviceManager.Connect
         #endregion    
 
         #endregion
-    }
-
-    public class DeviceConnectionEventArgs : System.EventArgs
-    {
-        public DeviceConnectionEventArgs(AMDevice device, DeviceConnectionAction action)
-        {
-            this.device = device;
-            this.connectionAction = action;
-        }
-        AMDevice device;
-        public AMDevice Device
-        {
-            get { return device; }
-        }
-        DeviceConnectionAction connectionAction;
-        public DeviceConnectionAction ConnectionAction
-        {
-            get { return connectionAction; }
-        }
     }
 }

@@ -41,8 +41,8 @@ namespace iOSDeviceManager.Connect
         /// <returns></returns>
         public static string ModelFromProductType(string productType)
         {
-            string temp;
-            return ModelFromProductType(productType, out temp);
+            string simpleModel;
+            return ModelFromProductType(productType, out simpleModel);
         }
         /// <summary>
         /// 根据ProductType获取Model
@@ -117,7 +117,7 @@ namespace iOSDeviceManager.Connect
                     {
                         Loger.WriteLine("Download apple name file failed ", ex);
                     }
-                    string tmp = string.Empty;
+                    string modelName = string.Empty;
                     try
                     {
                         if (File.Exists(BaseConfig.AppleiOSTypeFileSavePath))
@@ -126,24 +126,24 @@ namespace iOSDeviceManager.Connect
                             // Lookups go from most to least specific: "iPhone/iPhone12,1", then
                             // "iPhone/iPhone12" (major only), then "iPhone/iPhone". Unreadable or
                             // missing entries fall through to the bare product name.
-                            tmp = dic.TryGetValue(string.Format("{0}/{1}", product, productType), string.Empty);
-                            if (string.IsNullOrEmpty(tmp))
+                            modelName = dic.TryGetValue(string.Format("{0}/{1}", product, productType), string.Empty);
+                            if (string.IsNullOrEmpty(modelName))
                             {
-                                tmp = dic.TryGetValue(string.Format("{0}/{1}{2}", product, product, major), string.Empty);
-                                if (string.IsNullOrEmpty(tmp))
-                                    tmp = dic.TryGetValue(string.Format("{0}/{1}", product, product), string.Empty);
+                                modelName = dic.TryGetValue(string.Format("{0}/{1}{2}", product, product, major), string.Empty);
+                                if (string.IsNullOrEmpty(modelName))
+                                    modelName = dic.TryGetValue(string.Format("{0}/{1}", product, product), string.Empty);
                             }
                         }
                     }
                     catch { }
                     // If nothing matched, the result is the product prefix alone, e.g. "iPhone".
                     // In this path simpleModel is always the same as the returned value.
-                    if (string.IsNullOrEmpty(tmp))
+                    if (string.IsNullOrEmpty(modelName))
                     {
-                        tmp = product;
+                        modelName = product;
                     }
-                    simpleModel = tmp;
-                    return tmp;
+                    simpleModel = modelName;
+                    return modelName;
                 }
             }
             // Reached when no digit is found before the last character.

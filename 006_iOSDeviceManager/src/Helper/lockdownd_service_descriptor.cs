@@ -1,4 +1,3 @@
-using static System.Runtime.CompilerServices.RuntimeHelpers;
 using System.Runtime.InteropServices;
 
 namespace iOSDeviceManager.Helper;

@@ -98,16 +98,12 @@ namespace iOSDeviceManager.Helper {
         /// sends it as a backup message under the given message name.
         /// </summary>
         public static mobilebackup2_error_t SendPacketMessage(IntPtr backupclient, string message, DataType.NSDictionary option) {
-            // Returns whatever SendBackupMessage reports; the initial success value is always
-            // overwritten.
-            mobilebackup2_error_t ret = mobilebackup2_error_t.MOBILEBACKUP2_E_SUCCESS;
             // The byte length passed on the next line must match this array, since the native
             // conversion reads exactly that many bytes.
             var bytes = DataType.PListConvert.ToPlist(option);
             // The native plist handle is passed to the send call and is not released here.
-            var op = PListHelper.ToLibPList(bytes, (ulong)bytes.Length);
-            ret = SendBackupMessage(backupclient, message, op);
-            return ret;
+            var plist = PListHelper.ToLibPList(bytes, (ulong)bytes.Length);
+            return SendBackupMessage(backupclient, message, plist);
         }
     }
 }

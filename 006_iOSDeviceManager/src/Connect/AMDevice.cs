@@ -444,10 +444,10 @@ namespace iOSDeviceManager.Connect
                     {
                         diagServ.GetTouchIDSeriNumber();
                         diagServ.GetChargeInfo();
-                        // GetDiskInfo2 is only tried when GetDiskInfo reports failure.
+                        // GetASPStorageInfo is only tried when GetDiskInfo reports failure.
                         if (!diagServ.GetDiskInfo())
                         {
-                            diagServ.GetDiskInfo2();
+                            diagServ.GetASPStorageInfo();
                         }
 
                         diagServ.GetMobileGestaltInfo();

@@ -114,7 +114,7 @@ namespace iOSDeviceManager.Connect
                         // The second disk query runs only when the first reports failure, so the
                         // disk fields come from one source or the other.
                         if (!service.GetDiskInfo())
-                            service.GetDiskInfo2();
+                            service.GetASPStorageInfo();
 
                         service.GetMobileGestaltInfo();
 

@@ -472,7 +472,7 @@ namespace iOSDeviceManager.Connect
         /// Only these keys are requested. Any key read in ParseMobileGestaltDict must also appear
         /// here, or its field will come back empty.
         /// </summary>
-        private NSArray CreateMobileGestalKeys()
+        private NSArray CreateMobileGestaltKeys()
         {
             //需要查询的key
             string[] keys = new string[]{
@@ -509,7 +509,7 @@ namespace iOSDeviceManager.Connect
         /// Storage details are queried under the ASPStorage entry class. GetDiskInfo uses the NVMe
         /// controller class instead. Both feed the same disk fields through ParseRecvResult.
         /// </summary>
-        public bool GetDiskInfo2()
+        public bool GetASPStorageInfo()
         {
 
             NSDictionary dicSend = new NSDictionary();
@@ -606,7 +606,7 @@ namespace iOSDeviceManager.Connect
         {
 
             NSDictionary dicSend = new NSDictionary();
-            dicSend.Add("MobileGestaltKeys", CreateMobileGestalKeys());
+            dicSend.Add("MobileGestaltKeys", CreateMobileGestaltKeys());
             dicSend.Add("Request", "MobileGestalt");
 
             bool bRet = SendPacket(dicSend, NSPropertyListFormat.Xml);
